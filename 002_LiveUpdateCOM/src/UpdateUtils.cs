@@ -1,0 +1,642 @@
+using Ionic.Zip;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using System.Xml;
+namespace LiveUpdateCOM
+{
+	public class UpdateUtils
+	{
+		private string strFilePath;
+
+		private string strFileName;
+
+		private bool CompleteFlag;
+
+		private bool SuccessFlag;
+
+		private DateTime StartTime;
+
+		private DownloadUtils downloadUtils;
+
+		private WebBrowser webBrowser;
+
+		private UpdateType[] Updates;
+
+		public UpdateType[] SpecialFiles;
+
+		public UpdateType[] AvailableUpdates;
+
+		public UpdateUtils()
+		{
+			strFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName);
+			strFileName = Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName).ToLower();
+			downloadUtils = new DownloadUtils();
+			webBrowser = new WebBrowser();
+			Updates = new UpdateType[0];
+			SpecialFiles = new UpdateType[0];
+			AvailableUpdates = new UpdateType[0];
+			webBrowser.DocumentCompleted += this.WebBrowser_DocumentCompleted;
+		}
+
+		public bool DownloadUpdateXML()
+		{
+			if (!downloadUtils.DownloadFile("update.xml", false, true, ""))
+			{
+				MessageBox.Show("Your computer is unable to download the update list for Contoso Quote." + Environment.NewLine + "Please have your System Administrator 'White List' www.belsano.example and support2.belsano.example");
+				FileUtils.DeleteFile(Path.Combine(CompanyUtils.currentDirectory, "update.xml"));
+				return false;
+			}
+			LoadUpdateArray();
+			return true;
+		}
+
+		public bool CheckForLiveUpdates(ref string UpdateList)
+		{
+			try
+			{
+				if (DownloadUpdateXML())
+				{
+					UpdateList += CreateUpdateListText();
+					return true;
+				}
+				return false;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
+		private void LoadUpdateArray(bool StartupCheck = false)
+		{
+			DateTime now = DateTime.Now;
+			DateTime systemCreationDate = now.AddDays(-360.0);
+			XmlDocument xmlDocument = new XmlDocument();
+			List<UpdateType> list = new List<UpdateType>();
+			List<UpdateType> list2 = new List<UpdateType>();
+			string text = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
+			if (File.Exists(text))
+			{
+				systemCreationDate = File.GetLastWriteTime(text);
+			}
+			string text2 = Path.Combine(CompanyUtils.currentDirectory, "update.xml");
+			xmlDocument.Load(text2);
+			string innerText = xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText;
+			double @double = CompanyUtils.SYSTEM_VERSION;
+			if (innerText != @double.ToString())
+			{
+				if (!StartupCheck)
+				{
+					MessageBox.Show("There is a version mismatch between your system and " + text2 + Environment.NewLine + xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText + "<>" + CompanyUtils.SYSTEM_VERSION.ToString());
+					Environment.Exit(0);
+				}
+				return;
+			}
+			foreach (XmlNode childNode in xmlDocument.SelectSingleNode("MSEXML/FileList").ChildNodes)
+			{
+				UpdateType item = default(UpdateType);
+				item.name_Renamed = childNode.Attributes.GetNamedItem("NAME").InnerText;
+				item.Size_Renamed = double.Parse(childNode.Attributes.GetNamedItem("SIZE").InnerText);
+				if (DateTime.TryParse(childNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime result))
+				{
+					item.FileDate = result;
+				}
+				list2.Add(item);
+			}
+			foreach (XmlNode childNode2 in xmlDocument.SelectSingleNode("MSEXML/UpdateList").ChildNodes)
+			{
+				UpdateType updateType = default(UpdateType);
+				if (DateTime.TryParse(childNode2.Attributes.GetNamedItem("DATE").InnerText, out DateTime result2))
+				{
+					updateType.CreateDate = result2;
+				}
+				if (DateTime.TryParse(childNode2.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime result3))
+				{
+					updateType.FileDate = result3;
+				}
+				updateType.name_Renamed = childNode2.Attributes.GetNamedItem("NAME").InnerText;
+				updateType.Description = childNode2.Attributes.GetNamedItem("DESCRIPTION").InnerText;
+				updateType.FileName = childNode2.Attributes.GetNamedItem("FILENAME").InnerText.ToLower();
+				updateType.UpdateNumber = int.Parse(childNode2.Attributes.GetNamedItem("UPDATENUM").InnerText);
+				updateType.WCID = short.Parse(childNode2.Attributes.GetNamedItem("WCID").InnerText);
+				updateType.Size_Renamed = double.Parse(childNode2.Attributes.GetNamedItem("SIZE").InnerText);
+				updateType.Notify = (bool.TryParse(childNode2.Attributes.GetNamedItem("NOTIFY").InnerText, out bool result4) ? result4 : false);
+				list.Add(updateType);
+			}
+			for (int k = 0; k < list.Count; k++)
+			{
+				UpdateType update = list[k];
+				string text3 = "updates";
+				if (string.IsNullOrEmpty(update.FileName))
+				{
+					update.Installed = true;
+				}
+				else if (IniUtils.GetINIBoolean(CompanyUtils.iniFilePath, "updates", update.UpdateNumber.ToString()))
+				{
+					update.Installed = true;
+				}
+				else if (IniUtils.GetINIDate(CompanyUtils.iniFilePath, text3, update.FileName) >= update.FileDate)
+				{
+					update.Installed = true;
+				}
+				else if (update.CreateDate < systemCreationDate.AddDays(-1.0))
+				{
+					update.Installed = true;
+				}
+				else
+				{
+					update.Installed = false;
+				}
+				list[k] = update;
+			}
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (!list[i].Duplicate)
+				{
+					for (int j = i + 1; j < list.Count; j++)
+					{
+						UpdateType updateType2 = list[j];
+						if (updateType2.FileName == list[i].FileName)
+						{
+							updateType2.Duplicate = true;
+							list[j] = updateType2;
+						}
+					}
+				}
+			}
+			List<UpdateType> list3 = new List<UpdateType>();
+			foreach (UpdateType item2 in list)
+			{
+				if (!item2.Duplicate)
+				{
+					list3.Add(item2);
+				}
+			}
+			AvailableUpdates = list3.ToArray();
+			Updates = list.ToArray();
+			SpecialFiles = list2.ToArray();
+		}
+
+		private UpdateType GetSpecialFile(string FileName)
+		{
+			for (int i = 1; i < SpecialFiles.Length; i++)
+			{
+				if (SpecialFiles[i].name_Renamed.ToLower() == FileName.ToLower())
+				{
+					return SpecialFiles[i];
+				}
+			}
+			return default(UpdateType);
+		}
+
+		public float GetSpecialFileSize(string FileName)
+		{
+			return (float)GetSpecialFile(FileName).Size_Renamed;
+		}
+
+		public DateTime GetSpecialFileDate(string FileName)
+		{
+			return GetSpecialFile(FileName).FileDate;
+		}
+
+		public bool DownloadSpecialFile(string FileName, bool SystemEscapeFlag = false)
+		{
+			downloadUtils.TotalSize = GetSpecialFileSize(FileName);
+			GetSpecialFileDate(FileName);
+			downloadUtils.DownloadedSize = 0f;
+			downloadUtils.CurrentFileName = FileName;
+			downloadUtils.DownloadInProgressFlag = true;
+			if (!downloadUtils.DownloadFile(FileName, true, false, "") || SystemEscapeFlag)
+			{
+				return false;
+			}
+			for (int i = 0; i < Updates.Length; i++)
+			{
+				UpdateType updateType = Updates[i];
+				if (updateType.name_Renamed == FileName)
+				{
+					updateType.Installed = true;
+					Updates[i] = updateType;
+				}
+			}
+			return true;
+		}
+
+		public string CreateUpdateListText()
+		{
+			string text = "";
+			downloadUtils.UpdateCount = 0;
+			downloadUtils.TotalSize = 0f;
+			for (int i = 1; i < AvailableUpdates.Length; i++)
+			{
+				if (!AvailableUpdates[i].Installed)
+				{
+					if (!string.IsNullOrWhiteSpace(text))
+					{
+						text = text + Environment.NewLine + Environment.NewLine;
+					}
+					text += AvailableUpdates[i].Description;
+					downloadUtils.UpdateCount++;
+					downloadUtils.TotalSize += (float)AvailableUpdates[i].Size_Renamed;
+				}
+			}
+			if (downloadUtils.TotalSize == 0f)
+			{
+				text = "There are no pending updates, use the Special File tool to download special updates.";
+			}
+			return text;
+		}
+
+		public string GetFileVersion(string FileName)
+		{
+			if (!File.Exists(FileName))
+			{
+				return "";
+			}
+			return File.GetLastWriteTime(FileName).ToString("yyMMdd");
+		}
+
+		public bool UpdateStatistics()
+		{
+			if (string.IsNullOrEmpty(CompanyUtils.CompanyData.Name))
+			{
+				CompanyUtils.CompanyData.Name = CompanyUtils.CompanyData.RegisteredName;
+			}
+			string sectionName = "settings";
+			string keyName = "statistics update";
+			IniUtils.TrySetINIDate(CompanyUtils.iniFilePath, sectionName, keyName, DateTime.Now, true);
+			string text = "http://support.belsano.example/statistics.asp?";
+			text += GetRegistrationInfo();
+			text += GetStatistics();
+			CompleteFlag = false;
+			SuccessFlag = true;
+			StartTime = DateTime.Now;
+			webBrowser.Navigate(new Uri(text));
+			Application.DoEvents();
+			while (!CompleteFlag && !(DateTime.Now > StartTime.AddSeconds(3.0)))
+			{
+				Application.DoEvents();
+			}
+			return SuccessFlag;
+		}
+
+		private string GetStatistics()
+		{
+			string text = "";
+			string text2 = "";
+			string sectionName = "settings";
+			string keyName = "Log Statistics";
+			if (!IniUtils.GetINIBoolean(CompanyUtils.iniFilePath, sectionName, keyName, true))
+			{
+				return "&LogStatistics=FALSE";
+			}
+			text2 = "&LogStatistics=TRUE";
+			try
+			{
+				text = File.ReadAllText(CompanyUtils.iniFilePath);
+			}
+			catch (Exception)
+			{
+				return text2;
+			}
+			if (text.IndexOf("[statistics]") >= 0)
+			{
+				text = text.Substring(text.IndexOf("[statistics]") + 12);
+				if (text.IndexOf("[") > -1)
+				{
+					text = text.Substring(0, text.IndexOf("[") - 1);
+				}
+				text = text.Trim();
+				List<string> list = new List<string>();
+				string[] collection = text.Split(new string[3]
+				{
+					"\r\n",
+					"\r",
+					"\n"
+				}, StringSplitOptions.None);
+				list.AddRange(collection);
+				for (int i = 0; i < list.Count; i++)
+				{
+					if (!string.IsNullOrWhiteSpace(list[i].ToString()))
+					{
+						text2 = text2 + "&" + list[i].ToString();
+					}
+				}
+				return text2;
+			}
+			return text2;
+		}
+
+		public bool RegisterSoftware(string MessageString)
+		{
+			if (!string.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("MESDevelopment")))
+			{
+				return true;
+			}
+			if (string.IsNullOrEmpty(CompanyUtils.CompanyData.Name))
+			{
+				CompanyUtils.CompanyData.Name = CompanyUtils.CompanyData.RegisteredName;
+			}
+			if (!MessageString.StartsWith("&"))
+			{
+				MessageString = "&" + MessageString;
+			}
+			string text = "http://support.belsano.example/register.asp?";
+			text += GetRegistrationInfo();
+			text += MessageString;
+			CompleteFlag = false;
+			SuccessFlag = true;
+			StartTime = DateTime.Now;
+			webBrowser.Navigate(new Uri(text));
+			Application.DoEvents();
+			while (!CompleteFlag && !(DateTime.Now > StartTime.AddSeconds(5.0)))
+			{
+				Application.DoEvents();
+			}
+			return SuccessFlag;
+		}
+
+		private void WebBrowser_DocumentCompleted(object eventSender, WebBrowserDocumentCompletedEventArgs eventArgs)
+		{
+			CompleteFlag = true;
+		}
+
+		private string GetRegistrationInfo()
+		{
+			string localGetFileVersion()
+			{
+				string fileName = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
+				return GetFileVersion(fileName);
+			}
+			string text = "CompanyCode=" + CompanyUtils.CompanyData.Code.ToString();
+			return string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(text + "&RegisteredCompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.RegisteredName), "&CompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.Name)), "&CompanyAddress=" + EncodeParameterData(CompanyUtils.CompanyData.Address1 + "\\\\" + CompanyUtils.CompanyData.City + ", " + CompanyUtils.CompanyData.State + " " + CompanyUtils.CompanyData.Zip)), "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy")), "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00")), "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00")), "&ComputerName=" + EncodeParameterData(Environment.GetEnvironmentVariable("COMPUTERNAME"))), "&UserDomain=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERDOMAIN"))), "&UserName=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERNAME"))), "&BelsanoVersion=" + localGetFileVersion());
+		}
+
+		private string EncodeParameterData(string Value)
+		{
+			return WebUtility.HtmlEncode(Value);
+		}
+
+		public static void InstallUpdateFile(string FileName)
+		{
+			if (Regex.Match(FileName, ".*SAMPLES.PGM", RegexOptions.IgnoreCase).Success && Directory.Exists(Path.Combine(CompanyUtils.currentDirectory, "samples")))
+			{
+				Directory.Delete(Path.Combine(CompanyUtils.currentDirectory, "samples"), true);
+			}
+			if (Regex.Match(FileName, ".*DRIVERS.PGM", RegexOptions.IgnoreCase).Success && Directory.Exists(Path.Combine(CompanyUtils.currentDirectory, "drivers")))
+			{
+				Directory.Delete(Path.Combine(CompanyUtils.currentDirectory, "drivers"), true);
+			}
+			if (Regex.Match(FileName, ".*CLIENT.PGM", RegexOptions.IgnoreCase).Success && Directory.Exists(Path.Combine(CompanyUtils.currentDirectory, "client")))
+			{
+				Directory.Delete(Path.Combine(CompanyUtils.currentDirectory, "client"), true);
+			}
+			if (!UnZipFiles(FileName, CompanyUtils.currentDirectory))
+			{
+				MessageBox.Show("The installation of file " + FileName + " failed.");
+				return;
+			}
+			IniUtils.TrySetINIString(CompanyUtils.iniFilePath, "updates", Path.GetFileName(FileName), File.GetLastWriteTime(FileName).ToString(), true);
+			FileUtils.DeleteFile(FileName);
+		}
+
+		private static bool UnZipFiles(string ZipFilePath, string Path)
+		{
+			try
+			{
+				using (ZipFile zipFile = ZipFile.Read(ZipFilePath))
+				{
+					zipFile.ExtractAll(Path, ExtractExistingFileAction.OverwriteSilently);
+					return true;
+				}
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+	}
+}
+namespace Ionic
+{
+	internal abstract class SelectionCriterion
+	{
+		internal virtual bool Verbose
+		{
+			get;
+			set;
+		}
+
+		[Conditional("SelectorTrace")]
+		protected static void CriterionTrace(string format, params object[] args)
+		{
+		}
+
+		internal abstract bool Evaluate(string filename);
+
+		internal abstract bool Evaluate(Ionic.Zip.ZipEntry entry);
+
+		protected SelectionCriterion()
+		{
+		}
+	}
+	internal class SizeCriterion : SelectionCriterion
+	{
+		internal ComparisonOperator Operator;
+
+		internal long Size;
+
+		public override string ToString()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append("size ").Append(EnumUtil.GetDescription(Operator)).Append(" ")
+				.Append(Size.ToString());
+			return stringBuilder.ToString();
+		}
+
+		internal override bool Evaluate(string filename)
+		{
+			FileInfo fileInfo = new FileInfo(filename);
+			return _Evaluate(fileInfo.Length);
+		}
+
+		private bool _Evaluate(long Length)
+		{
+			bool result = false;
+			switch (Operator)
+			{
+			case ComparisonOperator.GreaterThanOrEqualTo:
+				result = (Length >= Size);
+				break;
+			case ComparisonOperator.GreaterThan:
+				result = (Length > Size);
+				break;
+			case ComparisonOperator.LesserThanOrEqualTo:
+				result = (Length <= Size);
+				break;
+			case ComparisonOperator.LesserThan:
+				result = (Length < Size);
+				break;
+			case ComparisonOperator.EqualTo:
+				result = (Length == Size);
+				break;
+			case ComparisonOperator.NotEqualTo:
+				result = (Length != Size);
+				break;
+			default:
+				throw new ArgumentException("Operator");
+			}
+			return result;
+		}
+
+		internal override bool Evaluate(Ionic.Zip.ZipEntry entry)
+		{
+			return _Evaluate(entry.UncompressedSize);
+		}
+	}
+	internal class TypeCriterion : SelectionCriterion
+	{
+		private char ObjectType;
+
+		internal ComparisonOperator Operator;
+
+		internal string AttributeString
+		{
+			get
+			{
+				return ObjectType.ToString();
+			}
+			set
+			{
+				if (value.Length != 1 || (value[0] != 'D' && value[0] != 'F'))
+				{
+					throw new ArgumentException("Specify a single character: either D or F");
+				}
+				ObjectType = value[0];
+			}
+		}
+
+		public override string ToString()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append("type ").Append(EnumUtil.GetDescription(Operator)).Append(" ")
+				.Append(AttributeString);
+			return stringBuilder.ToString();
+		}
+
+		internal override bool Evaluate(string filename)
+		{
+			bool flag = (ObjectType == 'D') ? Directory.Exists(filename) : File.Exists(filename);
+			if (Operator != ComparisonOperator.EqualTo)
+			{
+				flag = !flag;
+			}
+			return flag;
+		}
+
+		internal override bool Evaluate(Ionic.Zip.ZipEntry entry)
+		{
+			bool flag = (ObjectType == 'D') ? entry.IsDirectory : (!entry.IsDirectory);
+			if (Operator != ComparisonOperator.EqualTo)
+			{
+				flag = !flag;
+			}
+			return flag;
+		}
+	}
+	internal class CompoundCriterion : SelectionCriterion
+	{
+		internal LogicalConjunction Conjunction;
+
+		internal SelectionCriterion Left;
+
+		private SelectionCriterion _Right;
+
+		internal SelectionCriterion Right
+		{
+			get
+			{
+				return _Right;
+			}
+			set
+			{
+				_Right = value;
+				if (value == null)
+				{
+					Conjunction = LogicalConjunction.NONE;
+				}
+				else if (Conjunction == LogicalConjunction.NONE)
+				{
+					Conjunction = LogicalConjunction.AND;
+				}
+			}
+		}
+
+		internal override bool Evaluate(string filename)
+		{
+			bool flag = Left.Evaluate(filename);
+			switch (Conjunction)
+			{
+			case LogicalConjunction.AND:
+				if (flag)
+				{
+					flag = Right.Evaluate(filename);
+				}
+				break;
+			case LogicalConjunction.OR:
+				if (!flag)
+				{
+					flag = Right.Evaluate(filename);
+				}
+				break;
+			case LogicalConjunction.XOR:
+				flag ^= Right.Evaluate(filename);
+				break;
+			default:
+				throw new ArgumentException("Conjunction");
+			}
+			return flag;
+		}
+
+		public override string ToString()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append("(").Append((Left != null) ? Left.ToString() : "null").Append(" ")
+				.Append(Conjunction.ToString())
+				.Append(" ")
+				.Append((Right != null) ? Right.ToString() : "null")
+				.Append(")");
+			return stringBuilder.ToString();
+		}
+
+		internal override bool Evaluate(Ionic.Zip.ZipEntry entry)
+		{
+			bool flag = Left.Evaluate(entry);
+			switch (Conjunction)
+			{
+			case LogicalConjunction.AND:
+				if (flag)
+				{
+					flag = Right.Evaluate(entry);
+				}
+				break;
+			case LogicalConjunction.OR:
+				if (!flag)
+				{
+					flag = Right.Evaluate(entry);
+				}
+				break;
+			case LogicalConjunction.XOR:
+				flag ^= Right.Evaluate(entry);
+				break;
+			}
+			return flag;
+		}
+	}
+}

@@ -1,0 +1,258 @@
+using Ionic.Zip;
+using CyvaNix;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Windows.Forms;
+
+namespace LiveUpdateCOM
+{
+    public class DownloadUtils
+    {
+        public short UpdateCount { get; internal set; }
+        public string CurrentFileName { get; internal set; }
+        public float TotalSize { get; internal set; }
+        public float DownloadedSize { get; internal set; }
+        public bool DownloadInProgressFlag;
+
+        private LicenseReader LicenseReader = new LicenseReader();
+        private string tempDir = "";
+
+        public DownloadUtils()
+        {
+            tempDir = CreateLocalTempDirectory();
+        }
+
+        public string CreateLocalTempDirectory()
+        {
+            var result = Directory.CreateDirectory(Path.Combine(Path.GetTempPath() ?? "", "VelveVel")).FullName;
+
+            return result;
+        }
+
+        public bool DownloadFile(string FileName, bool GetChunkFlag, bool SilentFlag = false, string SourceAddress = "")
+        {
+            Cursor.Current = Cursors.WaitCursor;
+
+            if (String.IsNullOrEmpty(SourceAddress))
+                SourceAddress = @"http://" + CompanyUtils.OEMLiveUpdateURL + @"/" + CompanyUtils.SYSTEM_VERSION.ToString("#0.0", CultureInfo.InvariantCulture) + @"/";
+
+            var webAddress = SourceAddress + FileName.ToLower();
+
+            const string section = "Internet";
+            var webaccess = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section, "webaccess", 0);
+
+            const string section2 = "Internet";
+            var proxyname = IniUtils.GetINIString(CompanyUtils.iniFilePath, section2, "proxyname");
+
+            const string section3 = "Internet";
+            var proxyport = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section3, "proxyport", 80);
+
+            const string section4 = "Internet";
+            var timeout = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section4, "timeout", 300);
+
+            const string section5 = "Internet";
+            var username = IniUtils.GetINIString(CompanyUtils.iniFilePath, section5, "username");
+            const string section6 = "Internet";
+            var password = UnScramble(IniUtils.GetINIString(CompanyUtils.iniFilePath, section6, "password"));
+
+            var tempFile = Path.Combine(tempDir, FileName);
+
+            try
+            {
+                var Client = new WebClient();
+
+                if (!String.IsNullOrEmpty(proxyname))
+                {
+                    var proxie = new WebProxy(proxyname, true);
+                    proxie.Credentials = new NetworkCredential(username, password);
+                    Client.Proxy = proxie;
+                }
+
+                Client.DownloadFile(webAddress, tempFile);
+            }
+            catch (Exception e)
+            {
+                if (!SilentFlag) MessageBox.Show(@"Download of file " + FileName + @" failed.");
+
+                return false;
+            }
+
+            FileUtils.DeleteFile(Path.Combine(CompanyUtils.currentDirectory, FileName));
+
+            //make sure downloaded file is there
+            if (File.Exists(tempFile) == false)
+            {
+                if (!SilentFlag) MessageBox.Show(@"Download of file " + FileName + @" failed!");
+
+                return false;
+            }
+
+            //If PGM or zip file, check for being good
+            if (Path.GetExtension(FileName).ToUpper().Equals(".PGM") | Path.GetExtension(FileName).ToUpper().Equals(".ZIP"))
+                if (!ZipFile.IsZipFile(tempFile))
+                {
+                    if (!SilentFlag) MessageBox.Show(@"Download of file " + FileName + @" failed, the file is corrupted.");
+                    FileUtils.DeleteFile(tempFile);
+                    return false;
+                }
+
+            //all ok, move downloaded file to source directory
+            FileUtils.MoveFile(tempFile, Path.Combine(CompanyUtils.currentDirectory, FileName));
+
+            if (File.Exists(Path.Combine(CompanyUtils.currentDirectory, FileName)) == false)
+            {
+                if (!SilentFlag)
+                    MessageBox.Show(@"Temp file " + tempFile + @" can not be moved to the " + CompanyUtils.currentDirectory + @" folder, the download has failed.");
+                return false;
+            }
+
+            Cursor.Current = Cursors.Default;
+            return true;
+        }
+
+        #region License Download *******************************************************
+
+        /// <summary>
+        /// Downloads the LiveUpdate utility and moves it to the temp directory.
+        /// </summary>
+        /// <param name="silent"></param>
+        /// <returns>The temp file path for the LiveUpdate file</returns>
+        /// <remarks></remarks>
+        public string DownloadLiveUpdater(bool silent = true)
+        {
+            //Download the Update.pgm
+            const string updateFileName = @"UPDATE.PGM";
+
+            if (!DownloadFile(updateFileName, false, silent, ""))
+            {
+                MessageBox.Show("Unable to download the current Live Update utility. \r\n" +
+                    "Please have your System Administrator 'White List' www.belsano.example and support2.belsano.example");
+                return "";
+            }
+
+            var currentPath = Path.Combine(CompanyUtils.currentDirectory, updateFileName); //file should be downloaded to the VelveVel Directory 
+            if (File.Exists(Path.Combine(CompanyUtils.currentDirectory, updateFileName)))
+            {
+                FileUtils.MoveFile(currentPath, Path.Combine(tempDir, updateFileName));
+                currentPath = Path.Combine(tempDir, updateFileName);
+            }
+
+            return currentPath;
+        }
+
+        /// <summary>
+        /// Downloads the license file and renames it to "program.lic"
+        /// </summary>
+        /// <param name="SilentFlag"></param>
+        /// <param name="VBRunFlag"></param>
+        /// <returns></returns>
+        /// <remarks></remarks>
+        public bool DownloadLicenseFile(bool SilentFlag = false, bool VBRunFlag = false)
+        {
+            try
+            {
+                try
+                {
+                    if (CompanyUtils.CompanyData.Code == 0)
+                    {
+                        CompanyUtils.CompanyData = LicenseReader.LoadLicenseFile("");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    var programLicPath = Path.Combine(CompanyUtils.currentDirectory, "program.lic");
+                    MessageBox.Show(String.Format("Could not read License File from {0}", programLicPath));
+                    CompanyUtils.CompanyData.Code = 0;
+
+                    throw ex;
+                }
+
+                short CoCode = CompanyUtils.CompanyData.Code;
+                var licenseZipFileName = CoCode.ToString("0000");
+                var currentLicensePath = Path.Combine(CompanyUtils.currentDirectory, licenseZipFileName + ".lic");
+                var newLicensePath = Path.Combine(CompanyUtils.currentDirectory, "program.lic");
+
+                FileUtils.DeleteFile(currentLicensePath);
+                if (DownloadFile(Path.GetFileName(currentLicensePath), false, true, CompanyUtils.OEMLicenseFileURL) == false)
+                {
+                    if (!SilentFlag | VBRunFlag)
+                        MessageBox.Show(@"Unable to download license file for company code " + licenseZipFileName + @" from " + CompanyUtils.OEMLiveUpdateURL + Environment.NewLine + @"Have your system administrator make sure that " + CompanyUtils.OEMHomePage + @" and " + CompanyUtils.OEMLiveUpdateURL + @" is not blocked.");
+                    return false;
+                }
+
+                var Loc = tempDir;
+                if (File.Exists(currentLicensePath) == false)
+                {
+                    if (!SilentFlag | VBRunFlag)
+                        MessageBox.Show(@"Unable to download license file for company code " + licenseZipFileName + @" to " + Loc);
+                    return false;
+                }
+
+                if (FileUtils.FileSize(currentLicensePath) == 0)
+                {
+                    if (!SilentFlag | VBRunFlag)
+                        MessageBox.Show(@"File size error downloading license file for company code " + licenseZipFileName + @" to " + Loc);
+                    FileUtils.DeleteFile(currentLicensePath);
+                    return false;
+                }
+
+                FileUtils.DeleteFile(newLicensePath);
+                if (File.Exists(newLicensePath))
+                {
+                    MessageBox.Show(@"Unable to delete file " + newLicensePath);
+                    return false;
+                }
+
+                File.Move(currentLicensePath, newLicensePath);
+                if (File.Exists(newLicensePath) == false)
+                {
+                    MessageBox.Show(@"Unable to rename file " + currentLicensePath + @" to " + newLicensePath);
+                    return false;
+                }
+
+                const string section1 = "settings";
+                IniUtils.TrySetINIDate(CompanyUtils.iniFilePath, section1, @"last license download", DateTime.Now);
+                const string section2 = "settings";
+                IniUtils.TrySetINIString(CompanyUtils.iniFilePath, section2, @"last license file",
+                    Path.GetFileName(currentLicensePath));
+                CompanyUtils.CompanyData = LicenseReader.LoadLicenseFile("");
+                return true;
+            }
+            catch (Exception e)
+            {
+                if (CompanyUtils.CompanyData.Code == 0)
+                {
+                    return false;
+                }
+                else
+                {
+                    MessageBox.Show(@"Error Downloading License File.");
+                    return false;
+                }
+            }
+        }
+
+        #endregion License Download *******************************************************
+
+        #region Update Functions
+
+        private string UnScramble(string Text_Renamed, string PasswordName = "")
+        {
+            if (!String.IsNullOrWhiteSpace(Text_Renamed))
+                for (var i = 1; i < Text_Renamed.Length; i++)
+                {
+                    var tValue = (int)Text_Renamed[i] / 2;
+                    var tValue2 = (Char)tValue;
+                    var array = Text_Renamed.ToCharArray();
+                    array[i] = tValue2;
+                }
+
+            return Text_Renamed;
+        }
+
+        #endregion Update Functions
+    }
+}
