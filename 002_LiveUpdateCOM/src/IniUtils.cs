@@ -80,7 +80,7 @@ namespace LiveUpdateCOM
       }
     }
 
-    public static bool GetINIBoolean(string FileName, string SectionName, string sKeyName, bool defaultValue)
+    public static bool GetINIBoolean(string FileName, string SectionName, string sKeyName, bool defaultValue = false)
     {
       //booleans should be stored as booleans, not as strings.
       if (GetKey(FileName, SectionName, sKeyName).TryParseValue<bool>(out bool v))

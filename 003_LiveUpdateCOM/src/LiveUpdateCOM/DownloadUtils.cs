@@ -32,7 +32,7 @@ namespace LiveUpdateCOM
             return result;
         }
 
-        public bool DownloadFile(string FileName, bool GetChunkFlag, bool SilentFlag = false, string SourceAddress = "")
+        public bool DownloadFile(string FileName, bool GetChunkFlag = false, bool SilentFlag = false, string SourceAddress = "")
         {
             Cursor.Current = Cursors.WaitCursor;
 

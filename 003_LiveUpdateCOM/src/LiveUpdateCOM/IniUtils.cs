@@ -35,7 +35,7 @@ namespace LiveUpdateCOM
 			string FileName
 			,string SectionName
 			,string sKeyName
-			,string defaultValue
+			,string defaultValue = ""
 			)
 		{
 			string keyResult;

@@ -23,7 +23,7 @@ namespace LiveUpdateCOM
 		string	strFilePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName);
 		string	strFileName = System.IO.Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName).ToLower();
 
-		DownloadUtils downloadUtils = new DownloadUtils();
+		public DownloadUtils downloadUtils = new DownloadUtils();
 
 		WebBrowser		webBrowser = new WebBrowser();
 		

@@ -28,7 +28,7 @@ public class LiveUpdateForm : Form
     /// <summary>
     /// The download utils
     /// </summary>
-    private readonly DownloadUtils downloadUtils = new DownloadUtils();
+    private DownloadUtils downloadUtils => updateUtils.downloadUtils;
 
     /// <summary>
     /// The system escape flag
@@ -1137,7 +1137,7 @@ public class LiveUpdateForm : Form
                         var successfulInstalledPath = Path.Combine(CompanyUtils.currentDirectory, strFound);
                         UpdateStatusBar("Installing update " + successfulInstalledPath);
                         UpdateUtils.InstallUpdateFile(successfulInstalledPath);
-                        var lowerFound = strFound?.ToLower() ?? "";
+                        var lowerFound = Path.GetFileName(strFound)?.ToLower() ?? "";
                         if (string.Compare(lowerFound, "procam.PGM".ToLower() ?? "", ignoreCase: true) == 0)
                         {
                             if (CompanyUtils.CompanyData.AFR2d == true)
