@@ -185,7 +185,7 @@ namespace LiveUpdateCOM
 
 		private UpdateType GetSpecialFile(string FileName)
 		{
-			for (int i = 1; i < SpecialFiles.Length; i++)
+			for (int i = 0; i < SpecialFiles.Length; i++)
 			{
 				if (SpecialFiles[i].name_Renamed.ToLower() == FileName.ToLower())
 				{
@@ -233,7 +233,7 @@ namespace LiveUpdateCOM
 			string text = "";
 			downloadUtils.UpdateCount = 0;
 			downloadUtils.TotalSize = 0f;
-			for (int i = 1; i < AvailableUpdates.Length; i++)
+			for (int i = 0; i < AvailableUpdates.Length; i++)
 			{
 				if (!AvailableUpdates[i].Installed)
 				{
