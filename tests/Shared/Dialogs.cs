@@ -26,16 +26,22 @@ namespace LiveUpdate.Tests
                         continue;
                     answered.Add(form);
                     Seen.Add(text);
-                    Buttons(form).First(b => b.Text.Replace("&", "") == button).PerformClick();
+                    var target = Buttons(form).FirstOrDefault(b => b.Text.Replace("&", "") == button);
+                    if (target == null)
+                        form.Close();
+                    else
+                        target.PerformClick();
                 }
             };
             timer.Start();
         }
 
         // Answers every message box with its first button: OK, Yes or Retry.
-        public Dialogs() : this((form, text) => Buttons(form).First().Text.Replace("&", ""))
+        public Dialogs() : this((form, text) => FirstButton(form))
         {
         }
+
+        public static string FirstButton(Form form) => Buttons(form).First().Text.Replace("&", "");
 
         public bool Saw(string text) => Seen.Any(seen => seen.Contains(text));
 
