@@ -184,8 +184,6 @@ namespace LiveUpdate.Tests
             using var window = Open();
 
             window.LoginsButton.PerformClick();
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
 
             Assert.True(dialogs.Saw("Could not find login database."));
             window.Close();
