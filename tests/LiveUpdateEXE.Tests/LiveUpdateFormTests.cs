@@ -99,6 +99,7 @@ namespace LiveUpdate.Tests
             Assert.True(ZipFile(Program("SAMPLES.PGM")) && ZipFile(Program("PROCAM.PGM")));
             Assert.Equal("Nov-01-2026 08:00:00", IniValue("updates", "SAMPLES.PGM"));
             Assert.Empty(typed);
+            Assert.True(site.Asked("/9.1/samples.pgm") && site.Asked("/9.1/procam.pgm"));
             Assert.Equal(2, site.Requests.Count(line => line.Contains(".pgm ") && !line.Contains("update.pgm")));
             File.Delete(Program("SAMPLES.PGM"));
             File.Delete(Program("PROCAM.PGM"));
