@@ -2,7 +2,6 @@
 // LiveUpdateCOM's IniUtils calls, and hands the reading and writing of the file on to the package
 // ini-parser-netstandard. Section and key names match without regard to case, as in Windows INI files, and keys are
 // written as plain key=value lines.
-using System.IO;
 using System.Text;
 using IniParser;
 using IniParser.Model;
@@ -29,14 +28,12 @@ namespace MadMilkman.Ini
         // Throws when the file is missing or can't be read.
         public void Load(string filePath)
         {
-            if (!File.Exists(filePath))
-                throw new FileNotFoundException("Cannot find file: " + filePath, filePath);
             data = Parser().ReadFile(filePath, Encoding.UTF8);
         }
 
+        // Writes with the settings of the parser that loaded the file.
         public void Save(string filePath)
         {
-            data.Configuration.AssigmentSpacer = "";
             Parser().WriteFile(filePath, data, new UTF8Encoding(false));
         }
 

@@ -10,11 +10,11 @@ namespace MadMilkman.Ini
         private readonly KeyData key;
 
         // A key that belongs to no section.
-        public IniKey(IniFile parentFile, string keyName) : this(parentFile, new KeyData(keyName))
+        public IniKey(IniFile parentFile, string keyName) : this(new KeyData(keyName))
         {
         }
 
-        internal IniKey(IniFile parentFile, KeyData key)
+        internal IniKey(KeyData key)
         {
             this.key = key;
         }

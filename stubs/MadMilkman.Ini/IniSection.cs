@@ -15,7 +15,7 @@ namespace MadMilkman.Ini
         // The section of that name, or null when the file has none.
         public IniSection this[string sectionName] =>
             file.Data.Sections.ContainsSection(sectionName)
-                ? new IniSection(file, file.Data.Sections.GetSectionData(sectionName))
+                ? new IniSection(file.Data.Sections.GetSectionData(sectionName))
                 : null;
 
         public IniSection Add(string sectionName)
@@ -27,9 +27,9 @@ namespace MadMilkman.Ini
 
     public class IniSection
     {
-        internal IniSection(IniFile file, SectionData section)
+        internal IniSection(SectionData section)
         {
-            Keys = new IniKeyCollection(file, section.Keys);
+            Keys = new IniKeyCollection(section.Keys);
         }
 
         public IniKeyCollection Keys { get; }
@@ -37,18 +37,16 @@ namespace MadMilkman.Ini
 
     public class IniKeyCollection
     {
-        private readonly IniFile file;
         private readonly KeyDataCollection keys;
 
-        internal IniKeyCollection(IniFile file, KeyDataCollection keys)
+        internal IniKeyCollection(KeyDataCollection keys)
         {
-            this.file = file;
             this.keys = keys;
         }
 
         // The key of that name, or null when the section has none.
         public IniKey this[string keyName] =>
-            keys.ContainsKey(keyName) ? new IniKey(file, keys.GetKeyData(keyName)) : null;
+            keys.ContainsKey(keyName) ? new IniKey(keys.GetKeyData(keyName)) : null;
 
         public IniKey Add(string keyName)
         {
