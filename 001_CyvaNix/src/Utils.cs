@@ -129,8 +129,7 @@ namespace CyvaNix
             else
             {
                 float result = 0;
-                // Val removes signs and decimal points before parsing, so "-2.5" comes back as 25.
-                float.TryParse(vbUpdates.Val(x), out result);
+                float.TryParse(x.ToString(), out result);
                 return result;
             }
         }

@@ -129,7 +129,7 @@ namespace LiveUpdate.Tests
         public void The_Nul_conversions_turn_DBNull_and_bad_text_into_empty_values()
         {
             Assert.Equal(new[] { 0, 42, 0 }, new[] { Utils.NulInteger(DBNull.Value), Utils.NulInteger("42"), Utils.NulInteger("x") });
-            Assert.Equal(new[] { 0f, 7f, 25f }, new[] { Utils.NulFloat(DBNull.Value), Utils.NulFloat("7"), Utils.NulFloat("-2.5") });
+            Assert.Equal(new[] { 0f, 7f, -2.5f }, new[] { Utils.NulFloat(DBNull.Value), Utils.NulFloat("7"), Utils.NulFloat("-2.5") });
             Assert.Equal(new[] { false, true, false }, new[] { Utils.NulBoolean(DBNull.Value), Utils.NulBoolean("True"), Utils.NulBoolean("1") });
             Assert.Equal(new[] { "", "5" }, new[] { Utils.NulText(DBNull.Value), Utils.NulText(5) });
             Assert.Equal(new[] { new DateTime(0), Licence.Expired, new DateTime(0) }, new[] { Utils.NulDate(null), Utils.NulDate("2025-06-30"), Utils.NulDate("x") });

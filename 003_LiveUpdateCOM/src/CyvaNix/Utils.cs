@@ -89,7 +89,7 @@ namespace CyvaNix
 
         public static float NulFloat(object x)
         {
-            return System.DBNull.Value.Equals(x) ? 0 : float.TryParse(vbUpdates.Val(x), out float output) ? output : 0;
+            return System.DBNull.Value.Equals(x) ? 0 : float.TryParse(x.ToString(), out float output) ? output : 0;
         }
 
         public static bool NulBoolean(object x)
