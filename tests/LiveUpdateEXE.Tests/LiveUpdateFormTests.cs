@@ -75,6 +75,14 @@ namespace LiveUpdate.Tests
             Assert.Equal(new[] { "true", "true", "Dec-05-2026 08:00:00" }, new[] { "91001", "91002", "upd91002.pgm" }.Select(key => IniValue("updates", key)));
             Assert.StartsWith("There are no pending updates", UpdateListText(window));
             Assert.True(dialogs.Saw("Download complete, click OK to install the update now"));
+            Assert.False(window.DownloadButton.Visible);
+
+            var menuOpened = false;
+            ((ToolStripDropDown)window.SamplesToolStripMenuItem.Owner).Opened += (sender, e) => menuOpened = true;
+            window.SpecialFileButton.PerformClick();
+
+            Assert.True(menuOpened);
+            Assert.False(dialogs.Saw("You must download the posted updates"));
             window.Close();
         }
 
@@ -127,20 +135,30 @@ namespace LiveUpdate.Tests
         }
 
         [Fact]
-        public void Cancel_Download_makes_the_next_download_stop_as_cancelled()
+        public void Cancel_Download_during_the_download_stops_it_and_the_next_Download_fetches_the_rest()
         {
             using var dialogs = new Dialogs(Answer);
             using var window = Open();
+            // A click on Cancel Download while it is shown reaches the window when the download lets it take events.
+            window.CancelDownloadButton.VisibleChanged += (sender, e) =>
+            {
+                if (window.CancelDownloadButton.Visible && !dialogs.Saw("Do you want to cancel the download?"))
+                    window.BeginInvoke((Action)window.CancelDownloadButton.PerformClick);
+            };
 
-            window.CancelDownloadButton.PerformClick();
             window.DownloadButton.PerformClick();
 
             Assert.True(dialogs.Saw("Do you want to cancel the download?"));
             Assert.Contains(" Cancelling download, please wait...", statusTexts);
             Assert.True(dialogs.Saw("Download Cancelled"));
             Assert.False(dialogs.Saw("Download complete"));
+            Assert.False(site.Asked("/9.1/upd91002.pgm") || File.Exists(Program("upd91002.pgm")));
             Assert.Equal("", IniValue("updates", "91002"));
-            File.Delete(Program("upd91001.pgm"));
+
+            window.DownloadButton.PerformClick();
+
+            Assert.True(site.Asked("/9.1/upd91002.pgm") && File.Exists(Program("upd91002.pgm")));
+            Assert.Equal("true", IniValue("updates", "91002"));
             window.Close();
         }
 

@@ -914,16 +914,17 @@ public class LiveUpdateForm : Form
     {
         UpdateStatusBar("Downloading " + downloadUtils.UpdateCount + " files");
         Cursor.Current = Cursors.WaitCursor;
+        downloadUtils.DownloadInProgressFlag = true;
         SetToolbar();
         try
         {
-            downloadUtils.DownloadInProgressFlag = true;
             var updates = updateUtils.AvailableUpdates;
             for (var i = 0; i < updates.Length; i++)
             {
                 // get the next update in the list
                 if (!updates[i].Installed)
                 {
+                    Application.DoEvents();
                     // download the file
                     var downloaded = downloadUtils.DownloadFile(updates[i].FileName);
 
@@ -979,6 +980,7 @@ public class LiveUpdateForm : Form
     private void DownloadCanceled()
     {
         MessageBox.Show("Download Cancelled");
+        SystemEscapeFlag = false;
         downloadUtils.DownloadInProgressFlag = false;
         ClearStatusBar();
         SetToolbar();
@@ -1234,7 +1236,7 @@ public class LiveUpdateForm : Form
         }
         else
         {
-            DownloadButton.Visible = updateUtils.AvailableUpdates.Length != 0;
+            DownloadButton.Visible = Array.Exists(updateUtils.AvailableUpdates, update => !update.Installed);
             SpecialFileButton.Visible = true;
             LoginsButton.Visible = true;
             CancelDownloadButton.Visible = false;
