@@ -11,6 +11,9 @@ namespace CyvaNix
     [ClassInterface(ClassInterfaceType.None)]
     public static class Utils
     {
+        // One generator for every call: new ones made within the same clock tick repeat the same sequence.
+        private static readonly Random SharedRandom = new Random();
+
         public static string ControlCharacter(bool Check)
         {
             short low;
@@ -39,9 +42,7 @@ namespace CyvaNix
         public static short GetRandomNumber(ref short low, ref short high, [System.Runtime.InteropServices.OptionalAttribute()][System.Runtime.InteropServices.DefaultParameterValueAttribute("")] ref string EvenOdd)
         {
 
-            // A new Random per call is seeded from the clock, so calls made within the same tick
-            // can return the same sequence.
-            Random RandomNumber = new Random();
+            Random RandomNumber = SharedRandom;
             string tempRefVar_EvenOdd = "";
             string tempRefVar_EvenOdd2 = "";
             short RN;

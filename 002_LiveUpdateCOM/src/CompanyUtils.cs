@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using CyvaNix;
@@ -40,7 +41,7 @@ namespace LiveUpdateCOM
     static CompanyUtils()
     {
       //Create a string similar to '9.1' from the assembly version
-      SYSTEM_VERSION = double.Parse(VERSION.Major.ToString() + "." + VERSION.Minor.ToString());
+      SYSTEM_VERSION = double.Parse(VERSION.Major.ToString() + "." + VERSION.Minor.ToString(), CultureInfo.InvariantCulture);
       InitializeOEMCompanyInfo();
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Windows.Forms;
@@ -42,7 +43,7 @@ namespace LiveUpdateCOM
       Cursor.Current = Cursors.WaitCursor;
       if (string.IsNullOrEmpty(SourceAddress))
       {
-        SourceAddress = "http://" + CompanyUtils.OEMLiveUpdateURL + "/" + CompanyUtils.SYSTEM_VERSION.ToString("#0.0") + "/";
+        SourceAddress = "http://" + CompanyUtils.OEMLiveUpdateURL + "/" + CompanyUtils.SYSTEM_VERSION.ToString("#0.0", CultureInfo.InvariantCulture) + "/";
       }
       FullSourceFile = SourceAddress + FileName;
 
@@ -57,10 +58,10 @@ namespace LiveUpdateCOM
       string ProxyName = IniUtils.GetINIString(CompanyUtils.iniFilePath, iniSectionName, iniKeyName, "");
 
       iniKeyName = "proxyport";
-      IniUtils.GetINIValue(CompanyUtils.iniFilePath, iniSectionName, iniKeyName, 80);
+      float ProxyPort = IniUtils.GetINIValue(CompanyUtils.iniFilePath, iniSectionName, iniKeyName, 80);
 
       iniKeyName = "timeout";
-      IniUtils.GetINIValue(CompanyUtils.iniFilePath, iniSectionName, iniKeyName, 300);
+      float DownloadTimeout = IniUtils.GetINIValue(CompanyUtils.iniFilePath, iniSectionName, iniKeyName, 300);
 
       iniKeyName = "username";
       string ProxyLogin = IniUtils.GetINIString(CompanyUtils.iniFilePath, iniSectionName, iniKeyName, "");
@@ -72,10 +73,15 @@ namespace LiveUpdateCOM
 
       try
       {
-        var client = new WebClient();
+        using var client = new TimeoutWebClient { Timeout = (int)(DownloadTimeout * 1000) };
         if (!string.IsNullOrEmpty(ProxyName))
         {
           var proxy = new WebProxy(ProxyName, true);
+          //A proxy name without a port of its own takes proxyport
+          if (proxy.Address.IsDefaultPort)
+          {
+            proxy.Address = new UriBuilder(proxy.Address) { Port = (int)ProxyPort }.Uri;
+          }
           proxy.Credentials = new NetworkCredential(ProxyLogin, ProxyPassword);
           client.Proxy = proxy;
         }
@@ -91,7 +97,6 @@ namespace LiveUpdateCOM
         return false;
       }
 
-      FileUtils.DeleteFile(Path.Combine(CompanyUtils.currentDirectory, FileName));
       if (!File.Exists(TempFile))
       {
         if (!SilentFlag)
@@ -112,6 +117,7 @@ namespace LiveUpdateCOM
       }
 
       //Move the temp file to the Server's filename
+      FileUtils.DeleteFile(Path.Combine(CompanyUtils.currentDirectory, FileName));
       FileUtils.MoveFile(TempFile, Path.Combine(CompanyUtils.currentDirectory, FileName));
       if (!File.Exists(Path.Combine(CompanyUtils.currentDirectory, FileName)))
       {

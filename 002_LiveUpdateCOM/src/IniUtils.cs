@@ -120,7 +120,7 @@ namespace LiveUpdateCOM
 
     public static void SetINIDate (string FileName, string SectionName, string sKeyName, DateTime KeyValue, bool VerifyFlag = false)
     {
-      SetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy hh:mm:ss"), VerifyFlag);
+      SetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy HH:mm:ss"), VerifyFlag);
     }
 
     public static void TrySetINIString (string FileName, string SectionName, string sKeyName, string KeyValue, bool VerifyFlag = false)
@@ -144,7 +144,7 @@ namespace LiveUpdateCOM
 
     public static void TrySetINIDate (string FileName, string SectionName, string sKeyName, DateTime KeyValue, bool VerifyFlag = false)
     {
-      TrySetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy hh:mm:ss"), VerifyFlag);
+      TrySetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy HH:mm:ss"), VerifyFlag);
     }
   }
 }

@@ -2,6 +2,7 @@ using Ionic.Zip;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -89,7 +90,7 @@ namespace LiveUpdateCOM
 			xmlDocument.Load(text2);
 			string innerText = xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText;
 			double @double = CompanyUtils.SYSTEM_VERSION;
-			if (innerText != @double.ToString())
+			if (innerText != @double.ToString(CultureInfo.InvariantCulture))
 			{
 				if (!StartupCheck)
 				{
@@ -375,12 +376,12 @@ namespace LiveUpdateCOM
 				return GetFileVersion(fileName);
 			}
 			string text = "CompanyCode=" + CompanyUtils.CompanyData.Code.ToString();
-			return string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(text + "&RegisteredCompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.RegisteredName), "&CompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.Name)), "&CompanyAddress=" + EncodeParameterData(CompanyUtils.CompanyData.Address1 + "\\\\" + CompanyUtils.CompanyData.City + ", " + CompanyUtils.CompanyData.State + " " + CompanyUtils.CompanyData.Zip)), "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy")), "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00")), "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00")), "&ComputerName=" + EncodeParameterData(Environment.GetEnvironmentVariable("COMPUTERNAME"))), "&UserDomain=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERDOMAIN"))), "&UserName=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERNAME"))), "&BelsanoVersion=" + localGetFileVersion());
+			return string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(text + "&RegisteredCompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.RegisteredName), "&CompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.Name)), "&CompanyAddress=" + EncodeParameterData(CompanyUtils.CompanyData.Address1 + "\\\\" + CompanyUtils.CompanyData.City + ", " + CompanyUtils.CompanyData.State + " " + CompanyUtils.CompanyData.Zip)), "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy")), "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture)), "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture)), "&ComputerName=" + EncodeParameterData(Environment.GetEnvironmentVariable("COMPUTERNAME"))), "&UserDomain=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERDOMAIN"))), "&UserName=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERNAME"))), "&BelsanoVersion=" + localGetFileVersion());
 		}
 
 		private string EncodeParameterData(string Value)
 		{
-			return WebUtility.HtmlEncode(Value);
+			return WebUtility.UrlEncode(Value);
 		}
 
 		public static void InstallUpdateFile(string FileName)

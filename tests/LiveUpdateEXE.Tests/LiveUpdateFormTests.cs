@@ -197,6 +197,65 @@ namespace LiveUpdate.Tests
         }
 
         [Fact]
+        public void Closing_with_a_PGM_present_installs_nothing_when_the_licence_agreement_cannot_be_fetched()
+        {
+            File.Copy(site.Site("SAMPLES.PGM"), Program("SAMPLES.PGM"));
+            File.Move(site.Site("license.rtf"), site.Site("license.old"));
+            try
+            {
+                using var dialogs = new Dialogs(Answer);
+                using var window = Open();
+
+                window.Close();
+
+                Assert.True(dialogs.Saw("Failed to download latest license file."));
+                Assert.False(dialogs.Saw("License Agreement"));
+                Assert.True(File.Exists(Program("SAMPLES.PGM")));
+                Assert.Equal("", IniValue("settings", "system lockout"));
+            }
+            finally
+            {
+                File.Move(site.Site("license.old"), site.Site("license.rtf"));
+            }
+        }
+
+        [Fact]
+        public void Closing_with_a_PGM_that_cannot_be_unpacked_reports_it_once_and_closes()
+        {
+            File.WriteAllText(Program("BROKEN.PGM"), "not a zip");
+            var failures = 0;
+            using var dialogs = new Dialogs((form, text) =>
+            {
+                // A second report means the window went back to the same file: taking it away ends the round.
+                if (text.StartsWith("The installation of file") && ++failures > 1)
+                    File.Delete(Program("BROKEN.PGM"));
+                return form is LicenseAgreementForm ? "Accept" : Answer(form, text);
+            });
+            using var window = Open();
+
+            window.Close();
+
+            Assert.Equal(1, failures);
+            Assert.True(File.Exists(Program("BROKEN.PGM")));
+            Assert.Equal("", IniValue("settings", "system lockout"));
+            Assert.True(window.IsDisposed);
+        }
+
+        [Fact]
+        public void TerminateWindowsProcess_waits_for_the_program_it_names_with_its_extension()
+        {
+            var belsano = Path.Combine(site.Folder, "belsano");
+            File.Copy("/bin/sleep", belsano);
+            using var process = System.Diagnostics.Process.Start(belsano, "1");
+            using var window = new LiveUpdateForm();
+
+            window.TerminateWindowsProcess("belsano.exe");
+
+            Assert.True(process.HasExited);
+            File.Delete(belsano);
+        }
+
+        [Fact]
         public void Logins_without_a_login_database_says_it_could_not_find_one()
         {
             using var dialogs = new Dialogs(Answer);

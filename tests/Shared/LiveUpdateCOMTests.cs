@@ -1,5 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Ionic.Zip;
 using LiveUpdateCOM;
 using Xunit;
@@ -30,6 +35,46 @@ namespace LiveUpdate.Tests
             Assert.True(site.Asked("/9.1/update.xml"));
             Assert.Equal("Update 9.1.1: faster estimate recalculation." + Environment.NewLine + Environment.NewLine +
                 "Update 9.1.2: new laser work centre rates.", updateList);
+        }
+
+        [Fact]
+        public void CheckForLiveUpdates_under_a_culture_with_a_decimal_comma_asks_for_version_9_1()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                typeof(CompanyUtils).TypeInitializer.Invoke(null, null);
+                using var dialogs = new Dialogs();
+                var updateList = "";
+                Assert.True(new LiveUpdateCOM.LiveUpdate().CheckForLiveUpdates(ref updateList));
+                Assert.True(site.Asked("/9.1/update.xml"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                typeof(CompanyUtils).TypeInitializer.Invoke(null, null);
+            }
+        }
+
+        [Fact]
+        public void Downloads_take_the_proxy_port_and_the_timeout_from_program_ini()
+        {
+            IniUtils.TrySetINIString(CompanyUtils.iniFilePath, "Internet", "proxyname", "127.0.0.1");
+            IniUtils.TrySetINIValue(CompanyUtils.iniFilePath, "Internet", "proxyport", site.Port);
+            using var dialogs = new Dialogs();
+            var updateList = "";
+            Assert.True(new LiveUpdateCOM.LiveUpdate().CheckForLiveUpdates(ref updateList));
+
+            // A proxy that takes the request and never answers.
+            var silentProxy = new TcpListener(IPAddress.Loopback, 0);
+            silentProxy.Start();
+            IniUtils.TrySetINIValue(CompanyUtils.iniFilePath, "Internet", "proxyport", ((IPEndPoint)silentProxy.LocalEndpoint).Port);
+            IniUtils.TrySetINIValue(CompanyUtils.iniFilePath, "Internet", "timeout", 1);
+            var watch = Stopwatch.StartNew();
+            Assert.False(new DownloadUtils().DownloadFile("update.xml", false, true));
+            Assert.InRange(watch.Elapsed.TotalSeconds, 1, 20);
+            silentProxy.Stop();
         }
 
         [Fact]
@@ -199,17 +244,13 @@ namespace LiveUpdate.Tests
         }
 
         [Fact]
-        public void TrySet_writes_nothing_into_a_missing_file_and_into_a_missing_section_only_in_part_2()
+        public void TrySet_writes_nothing_into_a_missing_file_and_adds_a_missing_section()
         {
             IniUtils.TrySetINIString(ini + ".missing", "settings", "key", "value");
             IniUtils.TrySetINIString(ini, "newsection", "key", "value");
 
             Assert.False(File.Exists(ini + ".missing"));
-#if PART3
-            Assert.Equal("", IniUtils.GetINIString(ini, "newsection", "key", ""));
-#else
             Assert.Equal("value", IniUtils.GetINIString(ini, "newsection", "key", ""));
-#endif
         }
     }
 

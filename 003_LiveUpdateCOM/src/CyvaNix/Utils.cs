@@ -8,6 +8,9 @@ namespace CyvaNix
     [ClassInterface(ClassInterfaceType.None), Guid("9430E69D-9248-47D5-AC76-AC60A5AF35C8"), ComVisible(true)]
     public static class Utils
     {
+        // One generator for every call: new ones made within the same clock tick repeat the same sequence.
+        private static readonly Random SharedRandom = new Random();
+
         /// <summary>
         /// Generates a random, even or odd, unicode character.
         /// </summary>
@@ -42,7 +45,7 @@ namespace CyvaNix
         /// <returns></returns>
         public static short GetRandomNumber(ref short low, ref short high, [Optional, DefaultParameterValue("")] ref string EvenOdd)
         {
-            var rnd = new Random();
+            var rnd = SharedRandom;
             short rndNum;
             string EvenOddRnd,
                    EvenOddCheck;

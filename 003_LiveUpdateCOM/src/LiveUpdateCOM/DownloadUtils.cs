@@ -62,11 +62,12 @@ namespace LiveUpdateCOM
 
             try
             {
-                var Client = new WebClient();
+                using var Client = new TimeoutWebClient { Timeout = (int)(timeout * 1000) };
 
                 if (!String.IsNullOrEmpty(proxyname))
                 {
                     var proxie = new WebProxy(proxyname, true);
+                    if (proxie.Address.IsDefaultPort) proxie.Address = new UriBuilder(proxie.Address) { Port = (int)proxyport }.Uri; //a proxy name without a port of its own takes proxyport
                     proxie.Credentials = new NetworkCredential(username, password);
                     Client.Proxy = proxie;
                 }
@@ -79,8 +80,6 @@ namespace LiveUpdateCOM
 
                 return false;
             }
-
-            FileUtils.DeleteFile(Path.Combine(CompanyUtils.currentDirectory, FileName));
 
             //make sure downloaded file is there
             if (File.Exists(tempFile) == false)
@@ -100,6 +99,7 @@ namespace LiveUpdateCOM
                 }
 
             //all ok, move downloaded file to source directory
+            FileUtils.DeleteFile(Path.Combine(CompanyUtils.currentDirectory, FileName));
             FileUtils.MoveFile(tempFile, Path.Combine(CompanyUtils.currentDirectory, FileName));
 
             if (File.Exists(Path.Combine(CompanyUtils.currentDirectory, FileName)) == false)

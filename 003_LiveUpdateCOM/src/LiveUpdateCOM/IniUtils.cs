@@ -93,7 +93,7 @@ namespace LiveUpdateCOM
 		{
 			var settingsFile = new IniFile(new MadMilkman.Ini.IniOptions());
 			settingsFile.Load(FileName);
-			var key = settingsFile.Sections[SectionName].Keys[sKeyName];
+			var key = (settingsFile.Sections[SectionName] ?? settingsFile.Sections.Add(SectionName)).Keys[sKeyName];
 			if (key == null) key = settingsFile.Sections[SectionName].Keys.Add(sKeyName);
 			key.Value = KeyValue.Trim();
 			settingsFile.Save(FileName);
@@ -129,7 +129,7 @@ namespace LiveUpdateCOM
 			,bool VerifyFlag = false
 			)
 		{
-			SetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy hh:mm:ss"), VerifyFlag);
+			SetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy HH:mm:ss"), VerifyFlag);
 		}
 
 		public static void TrySetINIString(
@@ -179,7 +179,7 @@ namespace LiveUpdateCOM
 			,bool VerifyFlag = false
 			)
 		{
-			TrySetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy hh:mm:ss"), VerifyFlag);
+			TrySetINIString(FileName, SectionName, sKeyName, KeyValue.ToString("MMM-dd-yyyy HH:mm:ss"), VerifyFlag);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -90,7 +91,7 @@ namespace LiveUpdateCOM
 			
 			updateXmlDocument.Load(Path.Combine(CompanyUtils.currentDirectory, "update.xml"));
 			string updateXMLVersion = updateXmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText;
-			if (updateXMLVersion != CompanyUtils.SYSTEM_VERSION.ToString())
+			if (updateXMLVersion != CompanyUtils.SYSTEM_VERSION.ToString(CultureInfo.InvariantCulture))
 			{
 				if (StartupCheck)
 				{
@@ -430,7 +431,7 @@ namespace LiveUpdateCOM
 		private string GetRegistrationInfo()
 		{
 			string registrationString = "CompanyCode=" + CompanyUtils.CompanyData.Code.ToString() + "&RegisteredCompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.RegisteredName) + "&CompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.Name) + "&CompanyAddress=" + EncodeParameterData(CompanyUtils.CompanyData.Address1 + @"\\" + CompanyUtils.CompanyData.City + ", " + CompanyUtils.CompanyData.State + " " + CompanyUtils.CompanyData.Zip);
-			registrationString = registrationString + "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy") + "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00") + "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00");
+			registrationString = registrationString + "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy") + "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture) + "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture);
 			registrationString = registrationString + "&ComputerName=" + EncodeParameterData(Environment.GetEnvironmentVariable("COMPUTERNAME")) + "&UserDomain=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERDOMAIN")) + "&UserName=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERNAME"));
 			registrationString = registrationString + "&BelsanoVersion=" + GetFileVersion(Path.Combine(CompanyUtils.currentDirectory, "belsano.exe"));
 			return registrationString;
@@ -438,7 +439,7 @@ namespace LiveUpdateCOM
 		
 		private string EncodeParameterData(string Value)
 		{
-			return WebUtility.HtmlEncode(Value);
+			return WebUtility.UrlEncode(Value);
 		}
 
 		public static void InstallUpdateFile(string FileName)

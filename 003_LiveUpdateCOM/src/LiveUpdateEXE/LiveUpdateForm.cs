@@ -671,15 +671,16 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="FormClosedEventArgs"/> instance containing the event data.</param>
     private void LiveUpdateForm_FormClosed(System.Object eventSender, FormClosingEventArgs e)
     {
-        var tmpFile = Path.Combine(CompanyUtils.currentDirectory, "update.xml");
-        FileUtils.DeleteFile(tmpFile);
-        UnlockSystem();
-        InstallUpdates(e.Cancel);
         if (MessageBox.Show("Do you really want to exit?", "Exit Confirm", MessageBoxButtons.YesNo) == DialogResult.No)
         {
             e.Cancel = true;
+            return;
         }
 
+        var tmpFile = Path.Combine(CompanyUtils.currentDirectory, "update.xml");
+        FileUtils.DeleteFile(tmpFile);
+        UnlockSystem();
+        InstallUpdates(e);
         if (e.Cancel)
         {
             return;
@@ -869,7 +870,7 @@ public class LiveUpdateForm : Form
         var licenseEulaLastWrite = File.GetLastWriteTime(licenseFilePath);
         if (licenseEulaLastWrite.AddHours(12d) < DateTime.Now)
         {
-            if (downloadUtils.DownloadFile(licenseEULAFileName))
+            if (!downloadUtils.DownloadFile(licenseEULAFileName))
             {
                 MessageBox.Show("Failed to download latest license file.");
                 return true;
@@ -970,7 +971,8 @@ public class LiveUpdateForm : Form
         }
         catch (Exception ex)
         {
-
+            downloadUtils.DownloadInProgressFlag = false;
+            SetToolbar();
         }
     }
 
@@ -1067,7 +1069,7 @@ public class LiveUpdateForm : Form
     /// Installs the required updates
     /// </summary>
     /// <param name="Cancel"></param>
-    private void InstallUpdates(bool Cancel)
+    private void InstallUpdates(CancelEventArgs Cancel)
     {
         try
         {
@@ -1087,7 +1089,7 @@ public class LiveUpdateForm : Form
                     {
                         if (MessageBox.Show("Warning, some users appear to be logged in to VelveVel.", "", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                         {
-                            Cancel = true;
+                            Cancel.Cancel = true;
                             return;
                         }
                     }
@@ -1139,6 +1141,7 @@ public class LiveUpdateForm : Form
                         var successfulInstalledPath = Path.Combine(CompanyUtils.currentDirectory, strFound);
                         UpdateStatusBar("Installing update " + successfulInstalledPath);
                         UpdateUtils.InstallUpdateFile(successfulInstalledPath);
+                        if (File.Exists(successfulInstalledPath)) break; // not installed: it stays and would be found again
                         var lowerFound = Path.GetFileName(strFound)?.ToLower() ?? "";
                         if (string.Compare(lowerFound, "procam.PGM".ToLower() ?? "", ignoreCase: true) == 0)
                         {
@@ -1198,6 +1201,7 @@ public class LiveUpdateForm : Form
         {
             string message = "Failed to Install Updates.";
             MessageBox.Show(message ?? "");
+            UnlockSystem();
         }
     }
 
@@ -1285,7 +1289,7 @@ public class LiveUpdateForm : Form
         try
         {
             string OleDbConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(CompanyUtils.currentDirectory, "login.mdb") + ";Persist Security Info=True;";
-            var Conn = new System.Data.OleDb.OleDbConnection(OleDbConnectionString);
+            using var Conn = new System.Data.OleDb.OleDbConnection(OleDbConnectionString);
             System.Data.OleDb.OleDbCommand cmd;
             Conn.Open();
             cmd = new System.Data.OleDb.OleDbCommand("delete from LOGINTABLE where [USERCODE] is null or [USERCODE]='' or [GUID] is null or [GUID]='' or LASTUPDATE is null", Conn);
@@ -1389,7 +1393,7 @@ public class LiveUpdateForm : Form
         try
         {
             string OleDbConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(CompanyUtils.currentDirectory, "login.mdb") + ";Persist Security Info=True;";
-            var Conn = new System.Data.OleDb.OleDbConnection(OleDbConnectionString);
+            using var Conn = new System.Data.OleDb.OleDbConnection(OleDbConnectionString);
             Conn.Open();
             var cmd = new System.Data.OleDb.OleDbCommand("SELECT * FROM [LOGINTABLE] ORDER BY [DATE]", Conn);
             var myData = new System.Data.OleDb.OleDbDataAdapter(cmd);
@@ -1435,7 +1439,7 @@ public class LiveUpdateForm : Form
     /// <param name="EXEFile"></param>
     public void TerminateWindowsProcess(string EXEFile)
     {
-        Process[] processes = Process.GetProcessesByName(EXEFile);
+        Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(EXEFile));
         for (var idx = 0; idx < processes.Length; idx++)
         {
             var proc = processes[idx];
