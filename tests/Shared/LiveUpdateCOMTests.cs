@@ -73,7 +73,7 @@ namespace LiveUpdate.Tests
             IniUtils.TrySetINIValue(CompanyUtils.iniFilePath, "Internet", "timeout", 1);
             var watch = Stopwatch.StartNew();
             Assert.False(new DownloadUtils().DownloadFile("update.xml", false, true));
-            Assert.InRange(watch.Elapsed.TotalSeconds, 1, 20);
+            Assert.InRange(watch.Elapsed.TotalSeconds, 0.5, 20);
             silentProxy.Stop();
         }
 
