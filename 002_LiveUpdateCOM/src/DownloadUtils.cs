@@ -87,9 +87,8 @@ namespace LiveUpdateCOM
         }
         client.DownloadFile(FullSourceFile, TempFile);
       }
-      catch (Exception otherException)
+      catch (Exception)
       {
-        string errorMessage = otherException.Message;
         if (!SilentFlag)
         {
           MessageBox.Show("Download of file " + FileName + " failed.");
@@ -168,18 +167,17 @@ namespace LiveUpdateCOM
             CompanyUtils.CompanyData = LicenseReader.LoadLicenseFile ("");
           }
         }
-        catch (Exception errror)
+        catch (Exception error)
         {
           //DO not delete the file this may be the reason we are here so we can download a new one.
           var filePath = Path.Combine(CompanyUtils.currentDirectory, "program.lic");
           MessageBox.Show($"Could not read License File from {filePath}");
           CompanyUtils.CompanyData.Code = 0;
-          throw errror;
+          throw error;
         }
 
         //Now build the file name.
-        var companyCodeLong = CompanyUtils.CompanyData.Code;
-        var companyCode = companyCodeLong.ToString("0000");
+        var companyCode = CompanyUtils.CompanyData.Code.ToString("0000");
         //The license files is has this name: "1101.lic"
         string NewLicenseFile = Path.Combine(CompanyUtils.currentDirectory, companyCode + ".lic");
         string FullLicenseFile = Path.Combine(CompanyUtils.currentDirectory, "program.lic");
@@ -195,12 +193,11 @@ namespace LiveUpdateCOM
           }
           return false;
         }
-        string TempLicenseFile = tempDir;
         if (!File.Exists(NewLicenseFile))
         {
           if (!SilentFlag | VBRunFlag)
           {
-            MessageBox.Show("Unable to download license file for company code " + companyCode + " to " + TempLicenseFile);
+            MessageBox.Show("Unable to download license file for company code " + companyCode + " to " + tempDir);
           }
           return false;
         }
@@ -208,7 +205,7 @@ namespace LiveUpdateCOM
         {
           if (!SilentFlag | VBRunFlag)
           {
-            MessageBox.Show("File size error downloading license file for company code " + companyCode + " to " + TempLicenseFile);
+            MessageBox.Show("File size error downloading license file for company code " + companyCode + " to " + tempDir);
           }
           FileUtils.DeleteFile(NewLicenseFile);
           return false;

@@ -79,61 +79,59 @@ namespace LiveUpdateCOM
 			DateTime now = DateTime.Now;
 			DateTime systemCreationDate = now.AddDays(-360.0);
 			XmlDocument xmlDocument = new XmlDocument();
-			List<UpdateType> list = new List<UpdateType>();
-			List<UpdateType> list2 = new List<UpdateType>();
-			string text = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
-			if (File.Exists(text))
+			List<UpdateType> updates = new List<UpdateType>();
+			List<UpdateType> specialFiles = new List<UpdateType>();
+			string belsanoExePath = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
+			if (File.Exists(belsanoExePath))
 			{
-				systemCreationDate = File.GetLastWriteTime(text);
+				systemCreationDate = File.GetLastWriteTime(belsanoExePath);
 			}
-			string text2 = Path.Combine(CompanyUtils.currentDirectory, "update.xml");
-			xmlDocument.Load(text2);
-			string innerText = xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText;
-			double @double = CompanyUtils.SYSTEM_VERSION;
-			if (innerText != @double.ToString(CultureInfo.InvariantCulture))
+			string updateXmlPath = Path.Combine(CompanyUtils.currentDirectory, "update.xml");
+			xmlDocument.Load(updateXmlPath);
+			string updateXmlVersion = xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText;
+			if (updateXmlVersion != CompanyUtils.SYSTEM_VERSION.ToString(CultureInfo.InvariantCulture))
 			{
 				if (!StartupCheck)
 				{
-					MessageBox.Show("There is a version mismatch between your system and " + text2 + Environment.NewLine + xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText + "<>" + CompanyUtils.SYSTEM_VERSION.ToString());
+					MessageBox.Show("There is a version mismatch between your system and " + updateXmlPath + Environment.NewLine + xmlDocument.SelectSingleNode("MSEXML/UpdateInfo/Version").InnerText + "<>" + CompanyUtils.SYSTEM_VERSION.ToString());
 					Environment.Exit(0);
 				}
 				return;
 			}
-			foreach (XmlNode childNode in xmlDocument.SelectSingleNode("MSEXML/FileList").ChildNodes)
+			foreach (XmlNode fileNode in xmlDocument.SelectSingleNode("MSEXML/FileList").ChildNodes)
 			{
-				UpdateType item = default(UpdateType);
-				item.name_Renamed = childNode.Attributes.GetNamedItem("NAME").InnerText;
-				item.Size_Renamed = double.Parse(childNode.Attributes.GetNamedItem("SIZE").InnerText);
-				if (DateTime.TryParse(childNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime result))
+				UpdateType specialFile = default(UpdateType);
+				specialFile.name_Renamed = fileNode.Attributes.GetNamedItem("NAME").InnerText;
+				specialFile.Size_Renamed = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
+				if (DateTime.TryParse(fileNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime fileDate))
 				{
-					item.FileDate = result;
+					specialFile.FileDate = fileDate;
 				}
-				list2.Add(item);
+				specialFiles.Add(specialFile);
 			}
-			foreach (XmlNode childNode2 in xmlDocument.SelectSingleNode("MSEXML/UpdateList").ChildNodes)
+			foreach (XmlNode updateNode in xmlDocument.SelectSingleNode("MSEXML/UpdateList").ChildNodes)
 			{
 				UpdateType updateType = default(UpdateType);
-				if (DateTime.TryParse(childNode2.Attributes.GetNamedItem("DATE").InnerText, out DateTime result2))
+				if (DateTime.TryParse(updateNode.Attributes.GetNamedItem("DATE").InnerText, out DateTime createDate))
 				{
-					updateType.CreateDate = result2;
+					updateType.CreateDate = createDate;
 				}
-				if (DateTime.TryParse(childNode2.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime result3))
+				if (DateTime.TryParse(updateNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime fileDate))
 				{
-					updateType.FileDate = result3;
+					updateType.FileDate = fileDate;
 				}
-				updateType.name_Renamed = childNode2.Attributes.GetNamedItem("NAME").InnerText;
-				updateType.Description = childNode2.Attributes.GetNamedItem("DESCRIPTION").InnerText;
-				updateType.FileName = childNode2.Attributes.GetNamedItem("FILENAME").InnerText.ToLower();
-				updateType.UpdateNumber = int.Parse(childNode2.Attributes.GetNamedItem("UPDATENUM").InnerText);
-				updateType.WCID = short.Parse(childNode2.Attributes.GetNamedItem("WCID").InnerText);
-				updateType.Size_Renamed = double.Parse(childNode2.Attributes.GetNamedItem("SIZE").InnerText);
-				updateType.Notify = (bool.TryParse(childNode2.Attributes.GetNamedItem("NOTIFY").InnerText, out bool result4) ? result4 : false);
-				list.Add(updateType);
+				updateType.name_Renamed = updateNode.Attributes.GetNamedItem("NAME").InnerText;
+				updateType.Description = updateNode.Attributes.GetNamedItem("DESCRIPTION").InnerText;
+				updateType.FileName = updateNode.Attributes.GetNamedItem("FILENAME").InnerText.ToLower();
+				updateType.UpdateNumber = int.Parse(updateNode.Attributes.GetNamedItem("UPDATENUM").InnerText);
+				updateType.WCID = short.Parse(updateNode.Attributes.GetNamedItem("WCID").InnerText);
+				updateType.Size_Renamed = double.Parse(updateNode.Attributes.GetNamedItem("SIZE").InnerText);
+				updateType.Notify = (bool.TryParse(updateNode.Attributes.GetNamedItem("NOTIFY").InnerText, out bool notify) ? notify : false);
+				updates.Add(updateType);
 			}
-			for (int k = 0; k < list.Count; k++)
+			for (int k = 0; k < updates.Count; k++)
 			{
-				UpdateType update = list[k];
-				string text3 = "updates";
+				UpdateType update = updates[k];
 				if (string.IsNullOrEmpty(update.FileName))
 				{
 					update.Installed = true;
@@ -142,7 +140,7 @@ namespace LiveUpdateCOM
 				{
 					update.Installed = true;
 				}
-				else if (IniUtils.GetINIDate(CompanyUtils.iniFilePath, text3, update.FileName) >= update.FileDate)
+				else if (IniUtils.GetINIDate(CompanyUtils.iniFilePath, "updates", update.FileName) >= update.FileDate)
 				{
 					update.Installed = true;
 				}
@@ -154,34 +152,34 @@ namespace LiveUpdateCOM
 				{
 					update.Installed = false;
 				}
-				list[k] = update;
+				updates[k] = update;
 			}
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < updates.Count; i++)
 			{
-				if (!list[i].Duplicate)
+				if (!updates[i].Duplicate)
 				{
-					for (int j = i + 1; j < list.Count; j++)
+					for (int j = i + 1; j < updates.Count; j++)
 					{
-						UpdateType updateType2 = list[j];
-						if (updateType2.FileName == list[i].FileName)
+						UpdateType laterUpdate = updates[j];
+						if (laterUpdate.FileName == updates[i].FileName)
 						{
-							updateType2.Duplicate = true;
-							list[j] = updateType2;
+							laterUpdate.Duplicate = true;
+							updates[j] = laterUpdate;
 						}
 					}
 				}
 			}
-			List<UpdateType> list3 = new List<UpdateType>();
-			foreach (UpdateType item2 in list)
+			List<UpdateType> availableUpdates = new List<UpdateType>();
+			foreach (UpdateType update in updates)
 			{
-				if (!item2.Duplicate)
+				if (!update.Duplicate)
 				{
-					list3.Add(item2);
+					availableUpdates.Add(update);
 				}
 			}
-			AvailableUpdates = list3.ToArray();
-			Updates = list.ToArray();
-			SpecialFiles = list2.ToArray();
+			AvailableUpdates = availableUpdates.ToArray();
+			Updates = updates.ToArray();
+			SpecialFiles = specialFiles.ToArray();
 		}
 
 		private UpdateType GetSpecialFile(string FileName)
@@ -231,27 +229,27 @@ namespace LiveUpdateCOM
 
 		public string CreateUpdateListText()
 		{
-			string text = "";
+			string updateListText = "";
 			downloadUtils.UpdateCount = 0;
 			downloadUtils.TotalSize = 0f;
 			for (int i = 0; i < AvailableUpdates.Length; i++)
 			{
 				if (!AvailableUpdates[i].Installed)
 				{
-					if (!string.IsNullOrWhiteSpace(text))
+					if (!string.IsNullOrWhiteSpace(updateListText))
 					{
-						text = text + Environment.NewLine + Environment.NewLine;
+						updateListText = updateListText + Environment.NewLine + Environment.NewLine;
 					}
-					text += AvailableUpdates[i].Description;
+					updateListText += AvailableUpdates[i].Description;
 					downloadUtils.UpdateCount++;
 					downloadUtils.TotalSize += (float)AvailableUpdates[i].Size_Renamed;
 				}
 			}
 			if (downloadUtils.TotalSize == 0f)
 			{
-				text = "There are no pending updates, use the Special File tool to download special updates.";
+				updateListText = "There are no pending updates, use the Special File tool to download special updates.";
 			}
-			return text;
+			return updateListText;
 		}
 
 		public string GetFileVersion(string FileName)
@@ -272,13 +270,13 @@ namespace LiveUpdateCOM
 			string sectionName = "settings";
 			string keyName = "statistics update";
 			IniUtils.TrySetINIDate(CompanyUtils.iniFilePath, sectionName, keyName, DateTime.Now, true);
-			string text = "http://support.belsano.example/statistics.asp?";
-			text += GetRegistrationInfo();
-			text += GetStatistics();
+			string statisticsUrl = "http://support.belsano.example/statistics.asp?";
+			statisticsUrl += GetRegistrationInfo();
+			statisticsUrl += GetStatistics();
 			CompleteFlag = false;
 			SuccessFlag = true;
 			StartTime = DateTime.Now;
-			webBrowser.Navigate(new Uri(text));
+			webBrowser.Navigate(new Uri(statisticsUrl));
 			Application.DoEvents();
 			while (!CompleteFlag && !(DateTime.Now > StartTime.AddSeconds(3.0)))
 			{
@@ -289,49 +287,49 @@ namespace LiveUpdateCOM
 
 		private string GetStatistics()
 		{
-			string text = "";
-			string text2 = "";
+			string iniText = "";
+			string statistics = "";
 			string sectionName = "settings";
 			string keyName = "Log Statistics";
 			if (!IniUtils.GetINIBoolean(CompanyUtils.iniFilePath, sectionName, keyName, true))
 			{
 				return "&LogStatistics=FALSE";
 			}
-			text2 = "&LogStatistics=TRUE";
+			statistics = "&LogStatistics=TRUE";
 			try
 			{
-				text = File.ReadAllText(CompanyUtils.iniFilePath);
+				iniText = File.ReadAllText(CompanyUtils.iniFilePath);
 			}
 			catch (Exception)
 			{
-				return text2;
+				return statistics;
 			}
-			if (text.IndexOf("[statistics]") >= 0)
+			if (iniText.IndexOf("[statistics]") >= 0)
 			{
-				text = text.Substring(text.IndexOf("[statistics]") + 12);
-				if (text.IndexOf("[") > -1)
+				iniText = iniText.Substring(iniText.IndexOf("[statistics]") + 12);
+				if (iniText.IndexOf("[") > -1)
 				{
-					text = text.Substring(0, text.IndexOf("[") - 1);
+					iniText = iniText.Substring(0, iniText.IndexOf("[") - 1);
 				}
-				text = text.Trim();
-				List<string> list = new List<string>();
-				string[] collection = text.Split(new string[3]
+				iniText = iniText.Trim();
+				List<string> lines = new List<string>();
+				string[] splitLines = iniText.Split(new string[3]
 				{
 					"\r\n",
 					"\r",
 					"\n"
 				}, StringSplitOptions.None);
-				list.AddRange(collection);
-				for (int i = 0; i < list.Count; i++)
+				lines.AddRange(splitLines);
+				for (int i = 0; i < lines.Count; i++)
 				{
-					if (!string.IsNullOrWhiteSpace(list[i].ToString()))
+					if (!string.IsNullOrWhiteSpace(lines[i]))
 					{
-						text2 = text2 + "&" + list[i].ToString();
+						statistics = statistics + "&" + lines[i];
 					}
 				}
-				return text2;
+				return statistics;
 			}
-			return text2;
+			return statistics;
 		}
 
 		public bool RegisterSoftware(string MessageString)
@@ -348,13 +346,13 @@ namespace LiveUpdateCOM
 			{
 				MessageString = "&" + MessageString;
 			}
-			string text = "http://support.belsano.example/register.asp?";
-			text += GetRegistrationInfo();
-			text += MessageString;
+			string registrationUrl = "http://support.belsano.example/register.asp?";
+			registrationUrl += GetRegistrationInfo();
+			registrationUrl += MessageString;
 			CompleteFlag = false;
 			SuccessFlag = true;
 			StartTime = DateTime.Now;
-			webBrowser.Navigate(new Uri(text));
+			webBrowser.Navigate(new Uri(registrationUrl));
 			Application.DoEvents();
 			while (!CompleteFlag && !(DateTime.Now > StartTime.AddSeconds(5.0)))
 			{
@@ -370,13 +368,17 @@ namespace LiveUpdateCOM
 
 		private string GetRegistrationInfo()
 		{
-			string localGetFileVersion()
-			{
-				string fileName = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
-				return GetFileVersion(fileName);
-			}
-			string text = "CompanyCode=" + CompanyUtils.CompanyData.Code.ToString();
-			return string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(text + "&RegisteredCompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.RegisteredName), "&CompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.Name)), "&CompanyAddress=" + EncodeParameterData(CompanyUtils.CompanyData.Address1 + "\\\\" + CompanyUtils.CompanyData.City + ", " + CompanyUtils.CompanyData.State + " " + CompanyUtils.CompanyData.Zip)), "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy")), "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture)), "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture)), "&ComputerName=" + EncodeParameterData(Environment.GetEnvironmentVariable("COMPUTERNAME"))), "&UserDomain=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERDOMAIN"))), "&UserName=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERNAME"))), "&BelsanoVersion=" + localGetFileVersion());
+			string registrationInfo = "CompanyCode=" + CompanyUtils.CompanyData.Code.ToString();
+			return registrationInfo + "&RegisteredCompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.RegisteredName)
+				+ "&CompanyName=" + EncodeParameterData(CompanyUtils.CompanyData.Name)
+				+ "&CompanyAddress=" + EncodeParameterData(CompanyUtils.CompanyData.Address1 + "\\\\" + CompanyUtils.CompanyData.City + ", " + CompanyUtils.CompanyData.State + " " + CompanyUtils.CompanyData.Zip)
+				+ "&CurrentDate=" + DateTime.Now.ToString("MM-dd-yyyy")
+				+ "&Version=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture)
+				+ "&CurrentVersion=" + CompanyUtils.SYSTEM_VERSION.ToString("##.00", CultureInfo.InvariantCulture)
+				+ "&ComputerName=" + EncodeParameterData(Environment.GetEnvironmentVariable("COMPUTERNAME"))
+				+ "&UserDomain=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERDOMAIN"))
+				+ "&UserName=" + EncodeParameterData(Environment.GetEnvironmentVariable("USERNAME"))
+				+ "&BelsanoVersion=" + GetFileVersion(Path.Combine(CompanyUtils.currentDirectory, "belsano.exe"));
 		}
 
 		private string EncodeParameterData(string Value)
