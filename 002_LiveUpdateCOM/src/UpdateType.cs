@@ -5,8 +5,8 @@ namespace LiveUpdateCOM
   // One entry of update.xml's FileList or UpdateList; part 3's LiveUpdateCOM compiles this file too.
   public struct UpdateType
   {
-    public string name_Renamed;
-    public double Size_Renamed;
+    public string Name;
+    public double Size;
     public DateTime FileDate;
     public DateTime CreateDate;
     public string Description;

@@ -101,8 +101,8 @@ namespace LiveUpdateCOM
 			foreach (XmlNode fileNode in xmlDocument.SelectSingleNode("MSEXML/FileList").ChildNodes)
 			{
 				UpdateType specialFile = default(UpdateType);
-				specialFile.name_Renamed = fileNode.Attributes.GetNamedItem("NAME").InnerText;
-				specialFile.Size_Renamed = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
+				specialFile.Name = fileNode.Attributes.GetNamedItem("NAME").InnerText;
+				specialFile.Size = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
 				if (DateTime.TryParse(fileNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime fileDate))
 				{
 					specialFile.FileDate = fileDate;
@@ -120,12 +120,12 @@ namespace LiveUpdateCOM
 				{
 					updateType.FileDate = fileDate;
 				}
-				updateType.name_Renamed = updateNode.Attributes.GetNamedItem("NAME").InnerText;
+				updateType.Name = updateNode.Attributes.GetNamedItem("NAME").InnerText;
 				updateType.Description = updateNode.Attributes.GetNamedItem("DESCRIPTION").InnerText;
 				updateType.FileName = updateNode.Attributes.GetNamedItem("FILENAME").InnerText.ToLower();
 				updateType.UpdateNumber = int.Parse(updateNode.Attributes.GetNamedItem("UPDATENUM").InnerText);
 				updateType.WCID = short.Parse(updateNode.Attributes.GetNamedItem("WCID").InnerText);
-				updateType.Size_Renamed = double.Parse(updateNode.Attributes.GetNamedItem("SIZE").InnerText);
+				updateType.Size = double.Parse(updateNode.Attributes.GetNamedItem("SIZE").InnerText);
 				updateType.Notify = (bool.TryParse(updateNode.Attributes.GetNamedItem("NOTIFY").InnerText, out bool notify) ? notify : false);
 				updates.Add(updateType);
 			}
@@ -186,7 +186,7 @@ namespace LiveUpdateCOM
 		{
 			for (int i = 0; i < SpecialFiles.Length; i++)
 			{
-				if (SpecialFiles[i].name_Renamed.ToLower() == FileName.ToLower())
+				if (SpecialFiles[i].Name.ToLower() == FileName.ToLower())
 				{
 					return SpecialFiles[i];
 				}
@@ -196,7 +196,7 @@ namespace LiveUpdateCOM
 
 		public float GetSpecialFileSize(string FileName)
 		{
-			return (float)GetSpecialFile(FileName).Size_Renamed;
+			return (float)GetSpecialFile(FileName).Size;
 		}
 
 		public DateTime GetSpecialFileDate(string FileName)
@@ -218,7 +218,7 @@ namespace LiveUpdateCOM
 			for (int i = 0; i < Updates.Length; i++)
 			{
 				UpdateType updateType = Updates[i];
-				if (updateType.name_Renamed == FileName)
+				if (updateType.Name == FileName)
 				{
 					updateType.Installed = true;
 					Updates[i] = updateType;
@@ -242,7 +242,7 @@ namespace LiveUpdateCOM
 					}
 					updateListText += AvailableUpdates[i].Description;
 					downloadUtils.UpdateCount++;
-					downloadUtils.TotalSize += (float)AvailableUpdates[i].Size_Renamed;
+					downloadUtils.TotalSize += (float)AvailableUpdates[i].Size;
 				}
 			}
 			if (downloadUtils.TotalSize == 0f)

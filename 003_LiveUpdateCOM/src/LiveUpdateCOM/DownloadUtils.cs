@@ -239,18 +239,18 @@ namespace LiveUpdateCOM
 
         #region Update Functions
 
-        private string UnScramble(string Text_Renamed, string PasswordName = "")
+        private string UnScramble(string Text, string PasswordName = "")
         {
-            if (!String.IsNullOrWhiteSpace(Text_Renamed))
-                for (var i = 1; i < Text_Renamed.Length; i++)
+            if (!String.IsNullOrWhiteSpace(Text))
+                for (var i = 1; i < Text.Length; i++)
                 {
-                    var tValue = (int)Text_Renamed[i] / 2;
+                    var tValue = (int)Text[i] / 2;
                     var tValue2 = (Char)tValue;
-                    var array = Text_Renamed.ToCharArray();
+                    var array = Text.ToCharArray();
                     array[i] = tValue2;
                 }
 
-            return Text_Renamed;
+            return Text;
         }
 
         #endregion Update Functions

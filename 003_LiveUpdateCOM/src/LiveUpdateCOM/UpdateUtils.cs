@@ -106,8 +106,8 @@ namespace LiveUpdateCOM
 			foreach (XmlNode fileNode in updateXmlDocument.SelectSingleNode("MSEXML/FileList").ChildNodes)
 			{
 				UpdateType fileUpdateType = new	UpdateType();
-				fileUpdateType.name_Renamed = fileNode.Attributes.GetNamedItem("NAME").InnerText;
-				fileUpdateType.Size_Renamed = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
+				fileUpdateType.Name = fileNode.Attributes.GetNamedItem("NAME").InnerText;
+				fileUpdateType.Size = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
 				UpdateType fileArrayItem = fileUpdateType;
 				if (DateTime.TryParse(fileNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime fileDate)) {
 					fileArrayItem.FileDate = fileDate;
@@ -129,12 +129,12 @@ namespace LiveUpdateCOM
 					upd.FileDate = fileDate;
 				}
 
-				upd.name_Renamed = node.Attributes.GetNamedItem("NAME").InnerText;
+				upd.Name = node.Attributes.GetNamedItem("NAME").InnerText;
 				upd.Description = node.Attributes.GetNamedItem("DESCRIPTION").InnerText;
 				upd.FileName = node.Attributes.GetNamedItem("FILENAME").InnerText.ToLower();
 				upd.UpdateNumber = Int32.Parse(node.Attributes.GetNamedItem("UPDATENUM").InnerText);
 				upd.WCID = short.Parse(node.Attributes.GetNamedItem("WCID").InnerText);
-				upd.Size_Renamed = double.Parse(node.Attributes.GetNamedItem("SIZE").InnerText);
+				upd.Size = double.Parse(node.Attributes.GetNamedItem("SIZE").InnerText);
 				upd.Notify = Boolean.TryParse(node.Attributes.GetNamedItem("NOTIFY").InnerText, out var notify);
 				upd.Notify = notify;
 				upd = SetUpdateInstallStatus(updateDate, ref upd);
@@ -218,7 +218,7 @@ namespace LiveUpdateCOM
 		{
 			for (int index = 0; index < SpecialFiles.Length; index++)
 			{
-				if (SpecialFiles[index].name_Renamed.ToLower() == FileName.ToLower())
+				if (SpecialFiles[index].Name.ToLower() == FileName.ToLower())
 				{
 					return SpecialFiles[index];
 				}
@@ -231,7 +231,7 @@ namespace LiveUpdateCOM
 
 		public float GetSpecialFileSize(string FileName)
 		{
-			return (float)GetSpecialFile(FileName).Size_Renamed;
+			return (float)GetSpecialFile(FileName).Size;
 		}
 
 		public DateTime GetSpecialFileDate(string FileName)
@@ -253,7 +253,7 @@ namespace LiveUpdateCOM
 			for (int index = 0; index < Updates.Length; index++)
 			{
 				UpdateType dtUpdate = Updates[index];
-				if (dtUpdate.name_Renamed == FileName)
+				if (dtUpdate.Name == FileName)
 				{
 					dtUpdate.Installed = true;
 				}
@@ -277,7 +277,7 @@ namespace LiveUpdateCOM
 					
 					text = text + update.Description;
 					downloadUtils.UpdateCount += 1;
-					downloadUtils.TotalSize += (float)update.Size_Renamed;	
+					downloadUtils.TotalSize += (float)update.Size;	
 				}
 			}
 
