@@ -27,9 +27,7 @@ namespace LiveUpdateCOM
 
         public string CreateLocalTempDirectory()
         {
-            var result = Directory.CreateDirectory(Path.Combine(Path.GetTempPath() ?? "", "VelveVel")).FullName;
-
-            return result;
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath() ?? "", "VelveVel")).FullName;
         }
 
         public bool DownloadFile(string FileName, bool GetChunkFlag = false, bool SilentFlag = false, string SourceAddress = "")
@@ -42,21 +40,16 @@ namespace LiveUpdateCOM
             var webAddress = SourceAddress + FileName.ToLower();
 
             const string section = "Internet";
-            var webaccess = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section, "webaccess", 0);
+            IniUtils.GetINIValue(CompanyUtils.iniFilePath, section, "webaccess", 0);
 
-            const string section2 = "Internet";
-            var proxyname = IniUtils.GetINIString(CompanyUtils.iniFilePath, section2, "proxyname");
+            var proxyname = IniUtils.GetINIString(CompanyUtils.iniFilePath, section, "proxyname");
 
-            const string section3 = "Internet";
-            var proxyport = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section3, "proxyport", 80);
+            var proxyport = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section, "proxyport", 80);
 
-            const string section4 = "Internet";
-            var timeout = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section4, "timeout", 300);
+            var timeout = IniUtils.GetINIValue(CompanyUtils.iniFilePath, section, "timeout", 300);
 
-            const string section5 = "Internet";
-            var username = IniUtils.GetINIString(CompanyUtils.iniFilePath, section5, "username");
-            const string section6 = "Internet";
-            var password = UnScramble(IniUtils.GetINIString(CompanyUtils.iniFilePath, section6, "password"));
+            var username = IniUtils.GetINIString(CompanyUtils.iniFilePath, section, "username");
+            var password = UnScramble(IniUtils.GetINIString(CompanyUtils.iniFilePath, section, "password"));
 
             var tempFile = Path.Combine(tempDir, FileName);
 
@@ -66,15 +59,15 @@ namespace LiveUpdateCOM
 
                 if (!String.IsNullOrEmpty(proxyname))
                 {
-                    var proxie = new WebProxy(proxyname, true);
-                    if (proxie.Address.IsDefaultPort) proxie.Address = new UriBuilder(proxie.Address) { Port = (int)proxyport }.Uri; //a proxy name without a port of its own takes proxyport
-                    proxie.Credentials = new NetworkCredential(username, password);
-                    Client.Proxy = proxie;
+                    var proxy = new WebProxy(proxyname, true);
+                    if (proxy.Address.IsDefaultPort) proxy.Address = new UriBuilder(proxy.Address) { Port = (int)proxyport }.Uri; //a proxy name without a port of its own takes proxyport
+                    proxy.Credentials = new NetworkCredential(username, password);
+                    Client.Proxy = proxy;
                 }
 
                 Client.DownloadFile(webAddress, tempFile);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 if (!SilentFlag) MessageBox.Show(@"Download of file " + FileName + @" failed.");
 
@@ -170,58 +163,55 @@ namespace LiveUpdateCOM
                     throw ex;
                 }
 
-                short CoCode = CompanyUtils.CompanyData.Code;
-                var licenseZipFileName = CoCode.ToString("0000");
-                var currentLicensePath = Path.Combine(CompanyUtils.currentDirectory, licenseZipFileName + ".lic");
-                var newLicensePath = Path.Combine(CompanyUtils.currentDirectory, "program.lic");
+                var companyCode = CompanyUtils.CompanyData.Code.ToString("0000");
+                var downloadedLicensePath = Path.Combine(CompanyUtils.currentDirectory, companyCode + ".lic");
+                var programLicensePath = Path.Combine(CompanyUtils.currentDirectory, "program.lic");
 
-                FileUtils.DeleteFile(currentLicensePath);
-                if (DownloadFile(Path.GetFileName(currentLicensePath), false, true, CompanyUtils.OEMLicenseFileURL) == false)
+                FileUtils.DeleteFile(downloadedLicensePath);
+                if (DownloadFile(Path.GetFileName(downloadedLicensePath), false, true, CompanyUtils.OEMLicenseFileURL) == false)
                 {
                     if (!SilentFlag | VBRunFlag)
-                        MessageBox.Show(@"Unable to download license file for company code " + licenseZipFileName + @" from " + CompanyUtils.OEMLiveUpdateURL + Environment.NewLine + @"Have your system administrator make sure that " + CompanyUtils.OEMHomePage + @" and " + CompanyUtils.OEMLiveUpdateURL + @" is not blocked.");
+                        MessageBox.Show(@"Unable to download license file for company code " + companyCode + @" from " + CompanyUtils.OEMLiveUpdateURL + Environment.NewLine + @"Have your system administrator make sure that " + CompanyUtils.OEMHomePage + @" and " + CompanyUtils.OEMLiveUpdateURL + @" is not blocked.");
                     return false;
                 }
 
-                var Loc = tempDir;
-                if (File.Exists(currentLicensePath) == false)
+                if (File.Exists(downloadedLicensePath) == false)
                 {
                     if (!SilentFlag | VBRunFlag)
-                        MessageBox.Show(@"Unable to download license file for company code " + licenseZipFileName + @" to " + Loc);
+                        MessageBox.Show(@"Unable to download license file for company code " + companyCode + @" to " + tempDir);
                     return false;
                 }
 
-                if (FileUtils.FileSize(currentLicensePath) == 0)
+                if (FileUtils.FileSize(downloadedLicensePath) == 0)
                 {
                     if (!SilentFlag | VBRunFlag)
-                        MessageBox.Show(@"File size error downloading license file for company code " + licenseZipFileName + @" to " + Loc);
-                    FileUtils.DeleteFile(currentLicensePath);
+                        MessageBox.Show(@"File size error downloading license file for company code " + companyCode + @" to " + tempDir);
+                    FileUtils.DeleteFile(downloadedLicensePath);
                     return false;
                 }
 
-                FileUtils.DeleteFile(newLicensePath);
-                if (File.Exists(newLicensePath))
+                FileUtils.DeleteFile(programLicensePath);
+                if (File.Exists(programLicensePath))
                 {
-                    MessageBox.Show(@"Unable to delete file " + newLicensePath);
+                    MessageBox.Show(@"Unable to delete file " + programLicensePath);
                     return false;
                 }
 
-                File.Move(currentLicensePath, newLicensePath);
-                if (File.Exists(newLicensePath) == false)
+                File.Move(downloadedLicensePath, programLicensePath);
+                if (File.Exists(programLicensePath) == false)
                 {
-                    MessageBox.Show(@"Unable to rename file " + currentLicensePath + @" to " + newLicensePath);
+                    MessageBox.Show(@"Unable to rename file " + downloadedLicensePath + @" to " + programLicensePath);
                     return false;
                 }
 
-                const string section1 = "settings";
-                IniUtils.TrySetINIDate(CompanyUtils.iniFilePath, section1, @"last license download", DateTime.Now);
-                const string section2 = "settings";
-                IniUtils.TrySetINIString(CompanyUtils.iniFilePath, section2, @"last license file",
-                    Path.GetFileName(currentLicensePath));
+                const string section = "settings";
+                IniUtils.TrySetINIDate(CompanyUtils.iniFilePath, section, @"last license download", DateTime.Now);
+                IniUtils.TrySetINIString(CompanyUtils.iniFilePath, section, @"last license file",
+                    Path.GetFileName(downloadedLicensePath));
                 CompanyUtils.CompanyData = LicenseReader.LoadLicenseFile("");
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 if (CompanyUtils.CompanyData.Code == 0)
                 {

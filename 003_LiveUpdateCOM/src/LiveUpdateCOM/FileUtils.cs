@@ -90,7 +90,7 @@ namespace LiveUpdateCOM
         {
             try
             {
-                using (var stream = File.Create(Path.Combine(dirPath, Path.GetRandomFileName()), (int)1, FileOptions.DeleteOnClose))
+                using (File.Create(Path.Combine(dirPath, Path.GetRandomFileName()), 1, FileOptions.DeleteOnClose))
                 { }
                 return true;
             }

@@ -74,18 +74,18 @@ namespace LiveUpdateCOM
 		private void LoadUpdateArray(bool StartupCheck = false)
 		{
 
-			DateTime	SystemCreationDate = DateTime.Now;
-			DateTime	updateDate = SystemCreationDate.AddDays(-360);
+			DateTime	now = DateTime.Now;
+			DateTime	systemCreationDate = now.AddDays(-360);
 			XmlDocument	updateXmlDocument = new XmlDocument();
 			List<UpdateType>	updates = new List<UpdateType>();
 			List<UpdateType>	specialFiles = new List<UpdateType>();
-			string	strFilePath = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
+			string	belsanoExePath = Path.Combine(CompanyUtils.currentDirectory, "belsano.exe");
 
 
 
-			if (File.Exists(strFilePath))
+			if (File.Exists(belsanoExePath))
 			{
-				updateDate = File.GetLastWriteTime(strFilePath);
+				systemCreationDate = File.GetLastWriteTime(belsanoExePath);
 			}
 
 			
@@ -105,15 +105,14 @@ namespace LiveUpdateCOM
 			// Get Special File List
 			foreach (XmlNode fileNode in updateXmlDocument.SelectSingleNode("MSEXML/FileList").ChildNodes)
 			{
-				UpdateType fileUpdateType = new	UpdateType();
-				fileUpdateType.Name = fileNode.Attributes.GetNamedItem("NAME").InnerText;
-				fileUpdateType.Size = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
-				UpdateType fileArrayItem = fileUpdateType;
+				UpdateType specialFile = new	UpdateType();
+				specialFile.Name = fileNode.Attributes.GetNamedItem("NAME").InnerText;
+				specialFile.Size = double.Parse(fileNode.Attributes.GetNamedItem("SIZE").InnerText);
 				if (DateTime.TryParse(fileNode.Attributes.GetNamedItem("FILEDATE").InnerText, out DateTime fileDate)) {
-					fileArrayItem.FileDate = fileDate;
+					specialFile.FileDate = fileDate;
 				}
 
-				specialFiles.Add(fileArrayItem);
+				specialFiles.Add(specialFile);
 			}
 
 			// Get List of Available Updates
@@ -137,7 +136,7 @@ namespace LiveUpdateCOM
 				upd.Size = double.Parse(node.Attributes.GetNamedItem("SIZE").InnerText);
 				upd.Notify = Boolean.TryParse(node.Attributes.GetNamedItem("NOTIFY").InnerText, out var notify);
 				upd.Notify = notify;
-				upd = SetUpdateInstallStatus(updateDate, ref upd);
+				upd = SetUpdateInstallStatus(systemCreationDate, ref upd);
 
 
 				updates.Add(upd);
@@ -243,7 +242,7 @@ namespace LiveUpdateCOM
 		{
 			
 			downloadUtils.TotalSize = GetSpecialFileSize(FileName);
-			DateTime fileDate = GetSpecialFileDate(FileName);
+			GetSpecialFileDate(FileName);
 			downloadUtils.DownloadedSize = 0;
 			downloadUtils.CurrentFileName = FileName;
 			downloadUtils.DownloadInProgressFlag = true;
@@ -252,10 +251,10 @@ namespace LiveUpdateCOM
 
 			for (int index = 0; index < Updates.Length; index++)
 			{
-				UpdateType dtUpdate = Updates[index];
-				if (dtUpdate.Name == FileName)
+				UpdateType update = Updates[index];
+				if (update.Name == FileName)
 				{
-					dtUpdate.Installed = true;
+					update.Installed = true;
 				}
 			}
 
@@ -293,8 +292,7 @@ namespace LiveUpdateCOM
 		{
 			if (!File.Exists (FileName)) return "";
 
-			DateTime lastWriteTime = File.GetLastWriteTime(FileName);
-			return lastWriteTime.ToString("yyMMdd");
+			return File.GetLastWriteTime(FileName).ToString("yyMMdd");
 		}
 		
 		public bool RegisterUpdate(string UpdatedFiles)
@@ -387,12 +385,12 @@ namespace LiveUpdateCOM
 
 			for(int index = 0; index < lines.Count;)
 			{
-				if (string.IsNullOrWhiteSpace(lines[index].ToString()))
+				if (string.IsNullOrWhiteSpace(lines[index]))
 				{
 					index += 1;
 					continue;
 				}
-				retInfo = retInfo + "&" + lines[index].ToString();
+				retInfo = retInfo + "&" + lines[index];
 				index += 1;
 			}
 
@@ -476,8 +474,7 @@ namespace LiveUpdateCOM
 				return;
 			}
 
-			DateTime fileWriteDate = File.GetLastWriteTime(FileName);
-			IniUtils.TrySetINIString(CompanyUtils.iniFilePath, "updates", Path.GetFileName(FileName), fileWriteDate.ToString(), true);
+			IniUtils.TrySetINIString(CompanyUtils.iniFilePath, "updates", Path.GetFileName(FileName), File.GetLastWriteTime(FileName).ToString(), true);
 
 			FileUtils.DeleteFile(FileName);
 		}
