@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
@@ -329,7 +328,7 @@ public class LiveUpdateForm : Form
         RightToLeft = RightToLeft.No;
         StartPosition = FormStartPosition.CenterScreen;
         Text = "VelveVel Live Update";
-        FormClosing += LiveUpdateForm_FormClosed;
+        FormClosing += LiveUpdateForm_FormClosing;
         Load += LiveUpdateForm_Load;
         KeyDown += LiveUpdateForm_KeyDown;
         Resize += LiveUpdateForm_Resize;
@@ -665,11 +664,11 @@ public class LiveUpdateForm : Form
     }
 
     /// <summary>
-    /// Handles the FormClosed event of the LiveUpdateForm control.
+    /// Handles the FormClosing event of the LiveUpdateForm control.
     /// </summary>
     /// <param name="eventSender">The event sender.</param>
-    /// <param name="e">The <see cref="FormClosedEventArgs"/> instance containing the event data.</param>
-    private void LiveUpdateForm_FormClosed(System.Object eventSender, FormClosingEventArgs e)
+    /// <param name="e">The <see cref="FormClosingEventArgs"/> instance containing the event data.</param>
+    private void LiveUpdateForm_FormClosing(System.Object eventSender, FormClosingEventArgs e)
     {
         if (MessageBox.Show("Do you really want to exit?", "Exit Confirm", MessageBoxButtons.YesNo) == DialogResult.No)
         {
@@ -717,8 +716,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void MEFilesToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "BELSANO.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("BELSANO.PGM");
     }
 
     /// <summary>
@@ -728,8 +726,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void AllFilesToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "ALLFILES.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("ALLFILES.PGM");
     }
 
     /// <summary>
@@ -739,8 +736,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void FeatureRecognition2DToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "PROCAM.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("PROCAM.PGM");
     }
 
     /// <summary>
@@ -750,8 +746,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void FeatureRecognition3DToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "CAMWORKS64.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("CAMWORKS64.PGM");
     }
 
     /// <summary>
@@ -761,8 +756,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void TutorialToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "TUTORIAL.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("TUTORIAL.PGM");
     }
 
     /// <summary>
@@ -772,8 +766,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void ClientSetupToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "CLIENT.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("CLIENT.PGM");
     }
 
     /// <summary>
@@ -783,8 +776,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void DriversToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "DRIVERS.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("DRIVERS.PGM");
     }
 
     /// <summary>
@@ -794,8 +786,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void SamplesToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "SAMPLES.PGM";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("SAMPLES.PGM");
     }
 
     /// <summary>
@@ -805,8 +796,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void OtherFilesToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        var withBlock = "";
-        HandleDownloadSpecialFile(withBlock);
+        HandleDownloadSpecialFile("");
     }
 
     /// <summary>
@@ -855,7 +845,7 @@ public class LiveUpdateForm : Form
     /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
     private void DownloadButton_Click(object sender, EventArgs e)
     {
-        ShowAvailableUpdates();
+        DownloadAvailableUpdates();
     }
 
     /// <summary>
@@ -911,7 +901,7 @@ public class LiveUpdateForm : Form
     /// <summary>
     /// Downloads available updates
     /// </summary>
-    private void ShowAvailableUpdates()
+    private void DownloadAvailableUpdates()
     {
         UpdateStatusBar("Downloading " + downloadUtils.UpdateCount + " files");
         Cursor.Current = Cursors.WaitCursor;
@@ -944,7 +934,7 @@ public class LiveUpdateForm : Form
 
                         if (i < updates.Length - 1)
                         {
-                            for (int ii = i + 1, loopTo1 = updates.Length - 1; ii <= loopTo1; ii++)
+                            for (var ii = i + 1; ii < updates.Length; ii++)
                             {
                                 if (string.Compare(updates[ii].FileName ?? "", updates[i].FileName ?? "", ignoreCase: true) == 0 & updates[ii].Duplicate & !updates[ii].Installed)
                                 {
@@ -1073,8 +1063,8 @@ public class LiveUpdateForm : Form
     {
         try
         {
-            var isCameraConfigFileUpdated = false;
-            var isAfrClientUpdateInstalled = false;
+            var isProCamClientUpdated = false;
+            var isCamWorksClientUpdated = false;
             //Update the LiveUpdater executable first.
             if (File.Exists(Path.Combine(CompanyUtils.currentDirectory, "UPDATE.PGM")) && strFileName == "update")
             {
@@ -1138,23 +1128,23 @@ public class LiveUpdateForm : Form
                     {
                         if (!string.IsNullOrWhiteSpace(installedFiles)) installedFiles += ",";
                         installedFiles = installedFiles + strFound;
-                        var successfulInstalledPath = Path.Combine(CompanyUtils.currentDirectory, strFound);
-                        UpdateStatusBar("Installing update " + successfulInstalledPath);
-                        UpdateUtils.InstallUpdateFile(successfulInstalledPath);
-                        if (File.Exists(successfulInstalledPath)) break; // not installed: it stays and would be found again
+                        var updateFilePath = Path.Combine(CompanyUtils.currentDirectory, strFound);
+                        UpdateStatusBar("Installing update " + updateFilePath);
+                        UpdateUtils.InstallUpdateFile(updateFilePath);
+                        if (File.Exists(updateFilePath)) break; // not installed: it stays and would be found again
                         var lowerFound = Path.GetFileName(strFound)?.ToLower() ?? "";
-                        if (string.Compare(lowerFound, "procam.PGM".ToLower() ?? "", ignoreCase: true) == 0)
+                        if (string.Compare(lowerFound, "procam.pgm", ignoreCase: true) == 0)
                         {
-                            if (CompanyUtils.CompanyData.AFR2d == true)
+                            if (CompanyUtils.CompanyData.AFR2d)
                             {
                                 strWarning = strWarning + Environment.NewLine + "The ProCAM Feature Recognition client setup program has been updated, you must use Setup, Install Feature Recognition Client on each computer that uses this feature.";
-                                isCameraConfigFileUpdated = true;
+                                isProCamClientUpdated = true;
                             }
                         }
-                        else if ((string.Compare(lowerFound, "camworks32.PGM".ToLower() ?? "", ignoreCase: true) == 0 || string.Compare(lowerFound, "camworks64.PGM".ToLower() ?? "", ignoreCase: true) == 0) && CompanyUtils.CompanyData.AFR3d == true)
+                        else if ((string.Compare(lowerFound, "camworks32.pgm", ignoreCase: true) == 0 || string.Compare(lowerFound, "camworks64.pgm", ignoreCase: true) == 0) && CompanyUtils.CompanyData.AFR3d)
                         {
                             strWarning = strWarning + Environment.NewLine + "The CAMWorks Feature Recognition client setup program has been updated, you must use Setup, Install Feature Recognition Client on each computer that uses this feature. This feature requires SolidWorks to be installed.";
-                            isAfrClientUpdateInstalled = true;
+                            isCamWorksClientUpdated = true;
                         }
                         strFound = FileUtils.FindFirstFile(CompanyUtils.currentDirectory, "*.PGM");
                         Application.DoEvents();
@@ -1172,13 +1162,13 @@ public class LiveUpdateForm : Form
                     if (!string.IsNullOrWhiteSpace(strWarning))
                     {
                         strWarning = "Live Update Notes" + strWarning;
-                        if (isCameraConfigFileUpdated == true | isAfrClientUpdateInstalled == true)
+                        if (isProCamClientUpdated | isCamWorksClientUpdated)
                         {
                             strWarning = strWarning + Environment.NewLine + Environment.NewLine;
                             strWarning = strWarning + "To install the Feature Recognition client on this computer, Click Yes to open the FeatureRecognition client folder. Then right click and Run as Administrator (or Open) the setup program.";
-                            if (isCameraConfigFileUpdated == true)
+                            if (isProCamClientUpdated)
                                 strWarning = strWarning + Environment.NewLine + "For Laser, Plasma, OxyFuel, Waterjet, and Turret Punch estimating install ProCAM.";
-                            if (isAfrClientUpdateInstalled == true)
+                            if (isCamWorksClientUpdated)
                                 strWarning = strWarning + Environment.NewLine + "For CNC Lathe and CNC Mill estimating install CAMWorks. This feature requires SolidWorks to be installed on your computer.";
                             strWarning = strWarning + Environment.NewLine + "Do you want to install the Feature Recognition client on this computer?";
                             if (MessageBox.Show(strWarning, "", MessageBoxButtons.YesNo) == DialogResult.Yes)
@@ -1197,10 +1187,9 @@ public class LiveUpdateForm : Form
                 }
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string message = "Failed to Install Updates.";
-            MessageBox.Show(message ?? "");
+            MessageBox.Show("Failed to Install Updates.");
             UnlockSystem();
         }
     }
@@ -1402,26 +1391,13 @@ public class LiveUpdateForm : Form
             if (ds.Tables["logins"].Rows.Count > 0)
             {
                 msg = "The following users are logged in.";
-                IEnumerator enumerator = default;
-                try
+                foreach (System.Data.DataRow row in ds.Tables["logins"].Rows)
                 {
-                    enumerator = ds.Tables["logins"].Rows.GetEnumerator();
-                    while (enumerator.MoveNext())
-                    {
-                        System.Data.DataRow row = (System.Data.DataRow)enumerator.Current;
-                        msg = msg + Environment.NewLine;
-                        msg = msg + "Code: " + row["USERCODE"]?.ToString();
-                        msg = msg + ", Name: " + row["USERNAME"]?.ToString();
-                        msg = msg + ", Email: " + row["USEREMAIL"]?.ToString();
-                        msg = msg + ", Phone: " + row["USERPHONE"]?.ToString();
-                    }
-                }
-                finally
-                {
-                    if (enumerator is IDisposable)
-                    {
-                        (enumerator as IDisposable).Dispose();
-                    }
+                    msg = msg + Environment.NewLine;
+                    msg = msg + "Code: " + row["USERCODE"]?.ToString();
+                    msg = msg + ", Name: " + row["USERNAME"]?.ToString();
+                    msg = msg + ", Email: " + row["USEREMAIL"]?.ToString();
+                    msg = msg + ", Phone: " + row["USERPHONE"]?.ToString();
                 }
             }
 
@@ -1460,7 +1436,7 @@ public class LiveUpdateForm : Form
         }
         else
         {
-            return string.Compare(String1.ToLower().Trim() ?? "", String2.ToLower().Trim() ?? "", ignoreCase: true) == 0;
+            return string.Compare(String1.ToLower().Trim(), String2.ToLower().Trim(), ignoreCase: true) == 0;
         }
     }
     /// <summary>
@@ -1470,22 +1446,17 @@ public class LiveUpdateForm : Form
     /// <param name="CommandLine"></param>
     private void ShellCall(string EXE, string CommandLine = "")
     {
-        Process p = new Process();
-        p = Process.Start(EXE, string.IsNullOrWhiteSpace(CommandLine) ? "" : " " + CommandLine);
+        Process.Start(EXE, string.IsNullOrWhiteSpace(CommandLine) ? "" : " " + CommandLine);
     }
 
     private string DoubleQuoted(string X)
     {
-        string withBlock;
-        withBlock = "\"" + X + "\"";
-        string res = withBlock;
-        return res;
+        return "\"" + X + "\"";
     }
 
     private string Quoted(string X)
     {
-        var res = "'" + X + "'";
-        return res;
+        return "'" + X + "'";
     }
 
     private struct SystemDataType
@@ -1495,9 +1466,6 @@ public class LiveUpdateForm : Form
 
     private string GetProgramVersion()
     {
-
-        var retv = updateUtils.GetFileVersion(strFilePath);
-        return retv;
-
+        return updateUtils.GetFileVersion(strFilePath);
     }
 }
