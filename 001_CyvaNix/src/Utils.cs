@@ -39,36 +39,32 @@ namespace CyvaNix
             }
         }
 
-        public static short GetRandomNumber(ref short low, ref short high, [System.Runtime.InteropServices.OptionalAttribute()][System.Runtime.InteropServices.DefaultParameterValueAttribute("")] ref string EvenOdd)
+        public static short GetRandomNumber(ref short low, ref short high, [Optional, DefaultParameterValue("")] ref string EvenOdd)
         {
 
-            Random RandomNumber = SharedRandom;
-            string tempRefVar_EvenOdd = "";
-            string tempRefVar_EvenOdd2 = "";
+            string drawnParity = "";
             short RN;
             do
             {
                 // Next excludes the upper bound, so with 32 and 127 the result is 32 to 126, the
                 // printable ASCII range.
-                RN = (short)RandomNumber.Next(low, high);
+                RN = (short)SharedRandom.Next(low, high);
                 // When EvenOdd is null or empty the first draw always matches and is returned; any
                 // other value than "even" or "odd" never matches and the loop does not end.
                 if (string.IsNullOrEmpty(EvenOdd))
                 {
-                    tempRefVar_EvenOdd = "";
+                    drawnParity = "";
                 }
                 else if (Utils.IsEven(RN))
                 {
-                    tempRefVar_EvenOdd = "even";
+                    drawnParity = "even";
                 }
                 else
                 {
-                    tempRefVar_EvenOdd = "odd";
+                    drawnParity = "odd";
                 }
-                tempRefVar_EvenOdd = tempRefVar_EvenOdd ?? "";
-                tempRefVar_EvenOdd2 = EvenOdd ?? "";
             }
-            while (!(tempRefVar_EvenOdd == tempRefVar_EvenOdd2));
+            while (drawnParity != (EvenOdd ?? ""));
             return RN;
         }
 

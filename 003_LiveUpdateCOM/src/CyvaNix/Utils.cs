@@ -45,14 +45,13 @@ namespace CyvaNix
         /// <returns></returns>
         public static short GetRandomNumber(ref short low, ref short high, [Optional, DefaultParameterValue("")] ref string EvenOdd)
         {
-            var rnd = SharedRandom;
             short rndNum;
             string EvenOddRnd,
                    EvenOddCheck;
 
             do
             {
-                rndNum = (short)rnd.Next(low, high);
+                rndNum = (short)SharedRandom.Next(low, high);
                 EvenOddRnd = String.IsNullOrEmpty(EvenOdd) ? "" : IsEven(rndNum, true) ? "even" : "odd"; //if EvenOdd is empty dont bother checking even/odd.
                 EvenOddCheck = EvenOdd ?? "";
             } while (EvenOddRnd != EvenOddCheck);
