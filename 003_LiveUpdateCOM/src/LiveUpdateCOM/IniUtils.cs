@@ -61,7 +61,7 @@ namespace LiveUpdateCOM
 			string FileName
 			,string SectionName
 			,string sKeyName
-			,[System.Runtime.InteropServices.Optional, System.Runtime.CompilerServices.DateTimeConstant(0)] DateTime defaultValue
+			,DateTime defaultValue = default
 			)
 		{
 			DateTime keyResult;
